@@ -1,0 +1,9 @@
+namespace RC.UI
+{
+    using System;
+
+    [Serializable]
+    class BoolSector
+    {
+    }
+}
