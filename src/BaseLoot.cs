@@ -180,7 +180,7 @@ public abstract class BaseLoot : MonoBehaviour {
 		// Touches during a splash, before the start or while restarting are ignored and leave the
 		// loot collectable.
 		if(CoreData.SomeSplashIsActive||
-			CoreData.gameState == CoreData.GameState.gameNotStarted ||
+			CoreData.gameState == CoreData.GameState.none ||
 			CoreData.gameState == CoreData.GameState.restart
 		)
 		{

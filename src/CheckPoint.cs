@@ -1,6 +1,5 @@
 using RC;
 using RC.UI;
-using RC.Utils;
 using UnityEngine;
 using DG.Tweening;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using RC.CarElement;
-using RC.Fx.Parts;
 using RC.Level;
 
 /// <summary>

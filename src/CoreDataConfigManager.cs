@@ -10,7 +10,6 @@ using RC.DataItem;
 using RC.Level;
 using RC.MiniGame;
 using RC.UI;
-using RC.Analytics;
 
 public class CoreDataConfigManager
 {
@@ -1634,7 +1633,7 @@ public class CoreDataConfigManager
 
         if (!CoreDataShop.AllParts.ContainsKey(partType))
         {
-            CoreDataShop.AllParts.Add(partType, new PartData(partType, prices, upgradePriceCoef, Currency.CurrencyType.COINS));
+            CoreDataShop.AllParts.Add(partType, new PartData(partType, prices, upgradePriceCoef, RC.Currency.CurrencyType.COINS));
         }
         else
         {

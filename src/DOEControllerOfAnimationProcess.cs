@@ -68,6 +68,7 @@ public class DOEControllerOfAnimationProcess<T> where T : MonoBehaviour, DOEExec
 			return false;
 
 		CountOfLoop = countOfLoop;
+		executable.StartCoroutine(loopWithCounterCoroutine(duration, rewind));
 		return true;
 	}
 

@@ -1,5 +1,4 @@
 using RC.Currency;
-using RC.Network;
 using RC.UI;
 using UnityEngine;
 using RC;
@@ -228,6 +227,7 @@ public class GameController : MonoBehaviour
 
     private void Start()
     {
+        CoreData.gameMode.LoadLevel();
         yesNoMessageBox = YesNoMessageBox.Instantiate(new Vector3(0, 1, -21), null);
         yesNoMessageBox.onYesButtonClick += clearConstructorZone;
         yesNoMessageBox.transform.position = new Vector3(0, 1, -21);

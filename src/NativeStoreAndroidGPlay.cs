@@ -8,6 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 #endif
 using RC;
 using RC.SDK;
+using RoverPart = RC.RoverPart;
 
 
 public class NativeStoreAndroidGPlay : BaseSDKManager, IStoreListener

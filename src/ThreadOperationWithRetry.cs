@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Threading;
 
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Runs func on a pool thread, retrying with doubling delays; poll IsDone from the main thread

@@ -7,12 +7,8 @@ using UnityEngine;
 using RC.Level;
 using RC.Currency;
 using RC.DataItem;
-using RC.Currency.Data;
 using Debug = UnityEngine.Debug;
-using RC.SimpleSQL;
 using RC.UI;
-using RC.Scope;
-using RC.Store;
 
 namespace RC
 {
@@ -458,6 +454,7 @@ namespace RC
 		public enum PartSide { left, right, top, bottom }
 		//Обозначения режимов игры для превентивного получения ресурсов.
 		public enum GameModeId { None, Normal, Dev, SpecialEvent, Tournament, GTournament, Moon, Dailychallenge }
+		public enum GameModeType { SpecialEvent = GameModeManager.OBJECT_FOR_SPECIAL_EVENT, Challenge = GameModeManager.OBJECT_FOR_DAILY, GTournament = GameModeManager.OBJECT_FOR_GTOURNAMENT }
 
 		public class GameModes
 		{
@@ -469,7 +466,7 @@ namespace RC
 			public static GameModeGTournament GumblerGame = new GameModeGTournament();
 			public static GameModeDailyChallenges DailyChallenges = new GameModeDailyChallenges();
 			/// <summary>
-			/// GumblerGame is not in this map, so get returns null for GTournament, and likewise
+			/// GumblerGame is not in this map, so Get returns null for GTournament, and likewise
 			/// for Dev.
 			/// </summary>
 			private static Dictionary<GameModeId, GameMode> gameModeIdToObject = new Dictionary<GameModeId, GameMode>()
@@ -481,7 +478,7 @@ namespace RC
 				{GameModeId.Tournament, GameModes.Tournament},
 				{GameModeId.Dailychallenge, GameModes.DailyChallenges}
 			};
-			public static GameMode get(GameModeId id)
+			public static GameMode Get(GameModeId id)
 			{
 				return gameModeIdToObject.ContainsKey (id) ? gameModeIdToObject [id] : null;
 			}

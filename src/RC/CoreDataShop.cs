@@ -5,14 +5,11 @@ using RC.Currency;
 using RC.DataItem;
 using RC.DataItem.Purchase;
 using RC.Level;
-using RC.Level.Managers;
-using RC.Notifications;
 using RC.RoverPart;
 using RC.UI;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using System.Linq;
-using RC.Loot;
 
 namespace RC
 {
@@ -130,7 +127,8 @@ namespace RC
          DAY_TIER_13,
          DAY_TIER_14,
          CANDY1,
-         CANDY2
+         CANDY2,
+         COINS_PACK_START = COINS_PACK_1
       }
 
 
@@ -418,6 +416,94 @@ namespace RC
          top_part,
          bottom_part,
          cockpit
+      }
+
+      // Values are the equipment asset ids (keys of AllEquipComplect). Ids the code names: 119-124, 160-165,
+      // 199, the carbon and starter packs, the Halloween list and EQUIP_HALLOWEEN_HERO_HEAD; the rest start at 700.
+      public enum ShopItemId
+      {
+         helmet_cosmonaut = 120,
+         helmet_hitech = 119,
+         helmet_astronaut = 121,
+         helmet_skull = 124,
+         helmet_biker = 123,
+         helmet_robot = 122,
+         helmet_horned = 199,
+         helmet_xmas = 700,
+         helmet_starterpack = 263,
+         helmet_carbon = 248,
+         helmet_swat = 701,
+         helmet_airforce = 702,
+         helmet_chilly = 703,
+         helmet_cyber = 704,
+         helmet_prot = 705,
+         helmet_shark = 706,
+         helmet_diver = 707,
+         helmet_deadahead = 708,
+         helmet_ufo = 709,
+         helmet_monk = 710,
+         helmet_assassin = 711,
+         helmet_watery = 712,
+         helmet_halloween_franky = 431,
+         helmet_halloween_skelly = 435,
+         helmet_halloween_witch = 423,
+         helmet_halloween_death = 426,
+         helmet_halloween_devil = 436,
+         helmet_halloween_ghost = 432,
+         helmet_halloween_mummy = 430,
+         helmet_halloween_werwolf = 428,
+         helmet_halloween_zombie = 425,
+         helmet_deer = 713,
+         helmet_elf = 714,
+         helmet_krampus = 715,
+         helmet_snowman = 716,
+         helmet_dino = 717,
+         helmet_alien = 718,
+         helmet_halloween_halloween = EQUIP_HALLOWEEN_HERO_HEAD,
+         torso_hitech = 163,
+         torso_astronaut = 164,
+         torso_cosmonaut = 165,
+         torso_xmas = 719,
+         torso_starterpack = 264,
+         torso_carbon = 249,
+         torso_watery = 720,
+         torso_halloween_franky = 329,
+         torso_halloween_skelly = 333,
+         torso_halloween_witch = 342,
+         torso_halloween_death = 327,
+         torso_halloween_devil = 326,
+         torso_halloween_ghost = 334,
+         torso_halloween_mummy = 331,
+         torso_halloween_werwolf = 339,
+         torso_halloween_zombie = 343,
+         torso_deer = 721,
+         torso_elf = 722,
+         torso_krampus = 723,
+         torso_snowman = 724,
+         torso_dino = 725,
+         torso_alien = 726,
+         legs_hitech = 160,
+         legs_astronaut = 162,
+         legs_cosmonaut = 161,
+         legs_xmas = 727,
+         legs_starterpack = 268,
+         legs_carbon = 250,
+         legs_watery = 728,
+         legs_halloween_franky = 328,
+         legs_halloween_skelly = 330,
+         legs_halloween_witch = 340,
+         legs_halloween_death = 332,
+         legs_halloween_devil = 335,
+         legs_halloween_ghost = 341,
+         legs_halloween_mummy = 337,
+         legs_halloween_werwolf = 338,
+         legs_halloween_zombie = 336,
+         legs_deer = 729,
+         legs_elf = 730,
+         legs_krampus = 731,
+         legs_snowman = 732,
+         legs_dino = 733,
+         legs_alien = 734,
       }
 
       public static Dictionary<int, EquipmentData> AllEquipComplect = new Dictionary<int, EquipmentData>();

@@ -5,7 +5,7 @@ using RC;
 using RC.DataItem;
 using RC.UI;
 using Debug = UnityEngine.Debug;
-using static RC.TextPresets;
+using static TextPresets;
 
 namespace RC {
 	public class GameEventsData {

@@ -9,7 +9,6 @@ using RC.Currency;
 using RC.UI;
 using RC.DataItem;
 using RC.Level;
-using RC.Score;
 
 namespace RC
 {
@@ -196,7 +195,7 @@ namespace RC
                     // Each rotated matrix cell's offset from the origin slot points to a cell the
                     // part occupies; the offsets must stay inside the grid.
                     if (partSlot.CurrentPartType != CoreDataShop.PartType.Locked 
-                            && partSlot.CurrentPartType != CoreDataShop.PartType.none)
+                            && partSlot.CurrentPartType != CoreDataShop.PartType.None)
                     {
                         Part part = GameController.Instance.partManager.GetPartPref(partSlot.CurrentPartType);
                         // Cleared first so re-initialisation does not duplicate child slots.

@@ -197,7 +197,7 @@ namespace RC
 			// Configurate, ToMainMenu and Restart.
 			GlobalTimeCounter.AddRealStopwatch("LevelStopwatch");
 			GTournamenLevelStart();
-			Analytics.Instance.LogEventStartGumbler(CoreData.CurrentLevel.levelID, rover:GumblerGameController.RoverConstruction);
+			Analytics.Instance.LogEventStartGumbler(CoreData.CurrentLevel.levelID, rover_construction:GumblerGameController.RoverConstruction);
 		}
 		
 		public override void OnMileageChanged (ref float oldRecordMileage)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using RC.Fx;
 using RC.CarElement;
-using RC.Fx.Parts;
 
 namespace RC
 {

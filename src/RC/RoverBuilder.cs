@@ -183,7 +183,7 @@ namespace RC
                     // Cabin slots are skipped because buildRoverCabin already placed the cabin.
                     if (partSlot != null
                         && partSlot.CurrentPartType != CoreDataShop.PartType.Locked
-                        && partSlot.CurrentPartType != CoreDataShop.PartType.Empty
+                        && partSlot.CurrentPartType != CoreDataShop.PartType.None
                         && partSlot.CurrentPartType != CoreDataShop.PartType.cabin)
                     {
                         Part roverPart = instantiatePart(partSlot);
@@ -231,7 +231,7 @@ namespace RC
                     PartSlot partSlot = roverDataModel.GetPartSlot(i, j);
                     if (partSlot != null
                         && partSlot.CurrentPartType != CoreDataShop.PartType.Locked
-                        && partSlot.CurrentPartType != CoreDataShop.PartType.Empty
+                        && partSlot.CurrentPartType != CoreDataShop.PartType.None
                         && partSlot.CurrentPartType != CoreDataShop.PartType.cabin)
                     {
                         // Only cells flagged as still present at the checkpoint are respawned;

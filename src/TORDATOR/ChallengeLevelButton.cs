@@ -123,7 +123,7 @@ namespace TORDATOR{
 			CoreData.gameMode = ChallengeTierGenerator.Instance.GameMode;
 			(CoreData.gameMode as GameModeChallenges).ChallengeId =  this.levelId;
 			SceneSwitcher.SwitchToScene(SceneSwitcher.Scene.Game, this);
-			var level = new Level.LevelParam();
+			var level = new RC.Level.LevelParam();
 			CoreData.CurrentLevel = level;
 			level.levelID = 1;
 			level.recordMileage = 0;

@@ -42,7 +42,7 @@ namespace TORDATOR
             GameModeNormal.CheckLevelsForAchievements();
             // A trophy still EMPTY at this index makes the achievement report again on each menu
             // load.
-            if (CoreDataShop.AllTrophies[0x231].State == DataItem.TrophyData.TrophyState.EMPTY)
+            if (CoreDataShop.AllTrophies[0x231].State == RC.DataItem.TrophyData.TrophyState.EMPTY)
             {
                 GameCenterSDK.SetAchievements(100f, CoreDataSocial.Achievements.ViewFromAbove);
             }

@@ -73,14 +73,14 @@ namespace TORDATOR
                 isClickEnableCache = value;
                 if (isClickEnableCache)
                 {
-                    item.OnDown += onDown;
-                    item.OnUp += onUp;
+                    item.OnDown += onDown.Invoke;
+                    item.OnUp += onUp.Invoke;
                     item.OnClick += clickPanel;
                 }
                 else
                 {
-                    item.OnDown -= onDown;
-                    item.OnUp -= onUp;
+                    item.OnDown -= onDown.Invoke;
+                    item.OnUp -= onUp.Invoke;
                     item.OnClick -= clickPanel;
                 }
 

@@ -9,7 +9,7 @@ namespace TORDATOR
     /// A pool of Unity objects grown from a prefab. Items below count are active and the rest stay
     /// inactive for reuse; items are never destroyed.
     /// </summary>
-    public class Pool<T>: IEnumerable where T: MonoBehaviour
+    public class Pool<T>: IEnumerable<T> where T: MonoBehaviour
     {
         public Action<Pool<T>> OnCountChanged = (a) => { return; };
         private T pref;
@@ -67,10 +67,11 @@ namespace TORDATOR
             } }
         #endregion
 
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         /// <summary>
         /// Enumerates only the active items, not the spare ones.
         /// </summary>
-        public IEnumerator GetEnumerator()
+        public IEnumerator<T> GetEnumerator()
         {
             int index = 0;
             while(index < count)

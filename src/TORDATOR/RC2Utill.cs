@@ -24,24 +24,24 @@ namespace TORDATOR
 			return _instance;
 		}
 
-		public static void PositionIconAndText(tk2dBaseSprite icon, tk2dTextMesh text, RC2Utill.Anchor anchor = Anchor.Middle, float spaceBetween = 0, bool swap = false)
+		public static void PositionIconAndText(this tk2dBaseSprite refTo, tk2dTextMesh refFrom, RC2Utill.Anchor anchor = Anchor.Middle, float spaceBetween = 0, bool swap = false)
 		{
 			if (swap)
 			{
 				// With swap the text comes first and the pair is always centred; the anchor
 				// argument is not used in this branch.
-				PositionObjectAndObject(text.transform, text.GetEstimatedMeshBoundsForString(text.text).size.x, icon.transform, icon.GetBounds().size.x, Anchor.Middle, spaceBetween);
+				PositionObjectAndObject(refFrom.transform, refFrom.GetEstimatedMeshBoundsForString(refFrom.text).size.x, refTo.transform, refTo.GetBounds().size.x, Anchor.Middle, spaceBetween);
 			}
 			else
 			{
-				PositionObjectAndObject(icon.transform, icon.GetBounds().size.x, text.transform, text.GetEstimatedMeshBoundsForString(text.text).size.x, anchor, spaceBetween);
+				PositionObjectAndObject(refTo.transform, refTo.GetBounds().size.x, refFrom.transform, refFrom.GetEstimatedMeshBoundsForString(refFrom.text).size.x, anchor, spaceBetween);
 			}
 		}
 
-		public static void PositionTextAndText(tk2dTextMesh text1, tk2dTextMesh text2, RC2Utill.Anchor anchor = Anchor.Middle, float spaceBetween = 0)
+		public static void PositionTextAndText(tk2dTextMesh refTextTo, tk2dTextMesh refTextFrom, RC2Utill.Anchor anchor = Anchor.Middle, float spaceBetween = 0)
 		{
-			PositionObjectAndObject(text1.transform, text1.GetEstimatedMeshBoundsForString(text1.text).size.x,
-				text2.transform, text2.GetEstimatedMeshBoundsForString(text2.text).size.x
+			PositionObjectAndObject(refTextTo.transform, refTextTo.GetEstimatedMeshBoundsForString(refTextTo.text).size.x,
+				refTextFrom.transform, refTextFrom.GetEstimatedMeshBoundsForString(refTextFrom.text).size.x
 				, anchor, spaceBetween);
 		}
 
@@ -147,7 +147,7 @@ namespace TORDATOR
 		/// <summary>
 		/// Every slot gets the same element; for reference types all slots share one instance.
 		/// </summary>
-		public static T[] FillArray<T>(T[] arr, T element)
+		public static T[] FillArray<T>(this T[] arr, T element)
 		{
 			for (int i = 0; i < arr.Length; i++)
 			{
@@ -179,7 +179,7 @@ namespace TORDATOR
 			textMesh.transform.localScale = Vector3.one * Mathf.Clamp01(width / textWidth);
 		}
 
-		public static void SetTextWithScaling(ShadowTextMesh textMesh, float width, string text)
+		public static void SetTextWithScaling(this ShadowTextMesh textMesh, float width, string text)
 		{
 			textMesh.setText(text);
 			textMesh.transform.localScale = Vector3.one * Mathf.Clamp01(width / textMesh.getTextLenght());
@@ -192,7 +192,7 @@ namespace TORDATOR
         /// <param name="textMesh">Text mesh.</param>
         /// <param name="excessByUnit">Excess by unit.</param>
         /// <param name="text">Text.</param>
-		public static void SetTextAndPastEllipsis(tk2dTextMesh textMesh, float excessByUnit, string text)
+		public static void SetTextAndPastEllipsis(this tk2dTextMesh textMesh, float excessByUnit, string text)
 		{
 			float textWidth = textMesh.GetEstimatedMeshBoundsForString(text).size.x;
 			float targetTextWidth = textWidth - excessByUnit;
@@ -257,7 +257,7 @@ namespace TORDATOR
         /// <returns>Indicated object copy.</returns>
         /// <param name="original">Original.</param>
         /// <typeparam name="T">MonoBehaviour type.</typeparam>
-		public static T CopyToSameParent<T>(T original) where T : MonoBehaviour
+		public static T CopyToSameParent<T>(this T original) where T : MonoBehaviour
 		{
 			var copy = Object.Instantiate<T>(original);
 			// Reparenting after Instantiate keeps the copy beside the original; localPosition is

@@ -348,7 +348,7 @@ namespace TORDATOR
 
             for (int i = 0; i < countOfLeaders; i++)
             {
-                EndText leaderName = lines[i].SetText(i + 1, CoreDataSocial.Tournament.LeadersName[i], CoreDataSocial.Tournament.LeadersRecord[i] + "M");
+                LeaderboardLine leaderName = lines[i].SetText(i + 1, CoreDataSocial.Tournament.LeadersName[i], CoreDataSocial.Tournament.LeadersRecord[i] + "M");
                 leaderName.gameObject.SetActive(true);
             }
         }
@@ -447,7 +447,7 @@ namespace TORDATOR
                 return null;
 
             LeaderboardLine line = lines[countOfUsedLines];
-            EndText nameText = line.SetText(position, name, result + "M");
+            LeaderboardLine nameText = line.SetText(position, name, result + "M");
             nameText.gameObject.SetActive(true);
             countOfUsedLines++;
             return line;

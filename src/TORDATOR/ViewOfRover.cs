@@ -78,7 +78,7 @@ namespace TORDATOR
         private void setPart(int i, int j, CoreDataShop.PartType type, int rotation, ref bool cabinCreated)
         {
             // Empty and locked cells are skipped, and only the first cabin is drawn.
-            if (type == CoreDataShop.PartType.nop || type == CoreDataShop.PartType.Locked || (type == CoreDataShop.PartType.cabin && cabinCreated))
+            if (type == CoreDataShop.PartType.None || type == CoreDataShop.PartType.Locked || (type == CoreDataShop.PartType.cabin && cabinCreated))
             {
                 return;
             }

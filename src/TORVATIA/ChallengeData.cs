@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using TORVATIA.SDK;
+using RC.SDK;
 
-namespace TORVATIA
+namespace RC
 {
   /// <summary>
   /// Holds one challenge's level and tier statuses, its attempt counter with refill timers, and the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RC.AssetBundles;
 using RC.Level;
 using RC;
 

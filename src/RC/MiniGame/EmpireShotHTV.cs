@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using RC.GameStats;
-using RC.QuestManager;
 using UnityEngine;
 
 namespace RC.MiniGame {

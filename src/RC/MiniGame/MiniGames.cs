@@ -17,7 +17,7 @@ namespace RC.MiniGame
 		[SerializeField] Transform buyButtonCotainer;
 		[SerializeField] ShadowTextMesh buyButtonTitleText;
 		[SerializeField] ShadowTextMesh buyButtonText;
-		[SerializeField] SimpleBtn buyButton;
+		[SerializeField] UI.SimpleBtn buyButton;
 		[SerializeField] GameObject soldOutButton;
 		
 		[Header("BackButton")]

@@ -5,7 +5,6 @@ using RC;
 using RC.Currency;
 using RC.SDK;
 using RC.UI;
-using RC.DataItem.MapObject;
 using AWSSDK.AWSKinesisFirehose;
 
 namespace RC.SDK

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using RC.GumblerGame;
 using RC.SDK;
-using RC.ShowController;
 using UnityEngine;
 
 namespace RC.UI

@@ -3,7 +3,6 @@ using RC.RoverPart;
 using System.Collections.Generic;
 using System.Linq;
 using RC.Currency;
-using RC.UserAPI;
 
 namespace RC.UI
 {

@@ -1,6 +1,4 @@
 using RC.SDK;
-using RC.Sound;
-using RC.UserAPI;
 using UnityEngine;
 
 namespace RC.UI

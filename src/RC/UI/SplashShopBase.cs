@@ -1,5 +1,4 @@
 using UnityEngine;
-using RC.Tutorial;
 
 namespace RC.UI {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using RC.DataItem.Purchase;
 using RC.SDK;
-using RC.DataManager;
 using RC.RoverPart;
 
 namespace RC.UI

@@ -1,7 +1,7 @@
-using TORVATIA.Level;
+using RC.Level;
 using UnityEngine;
 
-namespace TORVATIA.DataItem
+namespace RC.DataItem
 {
   /// <summary>
   /// Trophy task that completes when the chosen level is finished in normal mode.

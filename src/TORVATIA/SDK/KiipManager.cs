@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TORVATIA.SDK
+namespace RC.SDK
 {
     /// <summary>
     /// Singleton wrapper over Kiip reward moments: gates each moment behind install age, purchase
@@ -130,7 +130,7 @@ namespace TORVATIA.SDK
             saveMomentWasStarted = true;
             Kiip.saveMoment(momentID);
 
-            TORVATIA.SDK.Analytics.Instance.LogEventStartWatchAd(window_id, "rewarded");
+            RC.SDK.Analytics.Instance.LogEventStartWatchAd(window_id, "rewarded");
             // Kept for the analytics finish event in onContentEvent, which arrives later from
             // Kiip.
             this.window_id = window_id;
@@ -241,12 +241,12 @@ namespace TORVATIA.SDK
         void onContentEvent(Kiip.Content content)
         {
             Debug.Log("Kiip: onContentEvent: " + content);
-            TORVATIA.Currency.CurrencyManager.AddMoney(
+            RC.Currency.CurrencyManager.AddMoney(
                     content.quantity,
                     Currency.CurrencyType.COINS,
                     Currency.CurrencyManager.REASON_OF_CHANGE.rewarded_kiip
                 );
-            TORVATIA.SDK.Analytics.Instance.LogEventFinishWatchAd(window_id, "rewarded", Currency.CurrencyType.COINS.ToString(), content.quantity);
+            RC.SDK.Analytics.Instance.LogEventFinishWatchAd(window_id, "rewarded", Currency.CurrencyType.COINS.ToString(), content.quantity);
             saveMomentWasStarted = false;
             window_id = string.Empty;
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TORVATIA.SDK
+namespace RC.SDK
 {
     /// <summary>
     /// Singleton front for interstitial and rewarded ads through AppLovin, applying the same

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TORVATIA.SDK
+namespace RC.SDK
 {
     public class UnityADSSDK : BaseSDK
     {

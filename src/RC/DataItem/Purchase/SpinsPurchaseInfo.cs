@@ -1,5 +1,5 @@
 using UnityEngine;
-using RC.CoreDataShop;
+using static RC.CoreDataShop;
 using UnityEngine.Purchasing;
 using RC.Currency;
 

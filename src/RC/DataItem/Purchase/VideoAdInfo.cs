@@ -1,5 +1,5 @@
 using System;
-using RC.CoreDataShop;
+using static RC.CoreDataShop;
 using RC.Currency;
 using RC.SDK;
 using UnityEngine;

@@ -1,0 +1,7 @@
+namespace DOE
+{
+	public interface DOEDataTranslator
+	{
+		void Translate(DOEDataProcessor p);
+	}
+}

@@ -1,0 +1,13 @@
+namespace RC.Currency
+{
+    /// <summary>
+    /// The game's currencies. The name is part of the save key ("Currency_" + type), so members
+    /// must not be renamed.
+    /// </summary>
+    public enum CurrencyType
+    {
+        COINS = 0,
+        TOKENS,
+        CANDY
+    }
+}

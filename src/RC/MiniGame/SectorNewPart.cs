@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using RC.Currency;
+using RC.RoverPart;
+
+namespace RC.MiniGame
+{
+    /// <summary>
+    /// New part: one more copy of a coin-priced part the player can still own more of, chosen at random.
+    /// </summary>
+    public class SectorNewPart : RouletteSector
+    {
+        public override string Name { get { return "NewPart"; } }
+
+        private CoreDataShop.PartType prize = CoreDataShop.PartType.None;
+
+        private static List<CoreDataShop.PartType> candidates()
+        {
+            List<CoreDataShop.PartType> parts = new List<CoreDataShop.PartType>();
+            foreach (KeyValuePair<CoreDataShop.PartType, DataItem.PartData> part in CoreDataShop.AllParts)
+            {
+                if (part.Value.CurType == CurrencyType.COINS && part.Key != CoreDataShop.PartType.cabin
+                    && !CoreDataShop.IsLockedBuyPart(part.Key)
+                    && GamePartData.GetCountOfPart(part.Key) < part.Value.Prices.Count)
+                    parts.Add(part.Key);
+            }
+            return parts;
+        }
+
+        protected override bool HasPrize(int index)
+        {
+            return candidates().Count > 0;
+        }
+
+        public override void Load(int index)
+        {
+            base.Load(index);
+            List<CoreDataShop.PartType> parts = candidates();
+            prize = parts.Count > 0 ? parts[UnityEngine.Random.Range(0, parts.Count)] : CoreDataShop.PartType.None;
+        }
+
+        public override void UpdateViewOfSplash()
+        {
+            if (prize == CoreDataShop.PartType.None)
+                return;
+            Splash.planePartContainer.SetActive(true);
+            Splash.partIcon.SetSprite(CoreDataShop.AllParts[prize].IconForMenuID);
+            Splash.titleText.setText(TextPresets.Get(CoreDataShop.AllParts[prize].LocalizationCodeName));
+        }
+
+        protected override void Grant()
+        {
+            if (prize != CoreDataShop.PartType.None)
+                GamePartData.AddNewPart(prize);
+        }
+    }
+}

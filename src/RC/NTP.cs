@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+
+namespace RC
+{
+    /// <summary>
+    /// Network time (UTC). The source is the machine's clock; if the environment variable
+    /// GAME_CLOCK holds an ISO date-time, the clock starts at that instant when this class is
+    /// first used and runs on from there. The source always answers, so IsOk is always true.
+    /// </summary>
+    public class NTP
+    {
+        private static readonly NTP instance = new NTP();
+        private static readonly DateTime? clockStart = readClockSetting();
+        private static readonly Stopwatch sinceStart = Stopwatch.StartNew();
+
+        public event Action<DateTime> DateChanged;
+
+        private NTP()
+        {
+        }
+
+        public static NTP Instance
+        {
+            get { return instance; }
+        }
+
+        public static bool IsOk
+        {
+            get { return true; }
+        }
+
+        public DateTime DateNow
+        {
+            get { return clockStart.HasValue ? clockStart.Value + sinceStart.Elapsed : DateTime.UtcNow; }
+        }
+
+        public DateTime Date
+        {
+            get { return DateNow; }
+        }
+
+        /// <summary>
+        /// Called by NetworkTime when the time was (re)received.
+        /// </summary>
+        internal void TimeReceived()
+        {
+            if (DateChanged != null)
+            {
+                DateChanged(Date);
+            }
+        }
+
+        private static DateTime? readClockSetting()
+        {
+            string setting = Environment.GetEnvironmentVariable("GAME_CLOCK");
+            if (string.IsNullOrEmpty(setting))
+            {
+                return null;
+            }
+            return DateTime.Parse(setting, CultureInfo.InvariantCulture,
+                DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+        }
+    }
+}

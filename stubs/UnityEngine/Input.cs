@@ -1,0 +1,55 @@
+// Stand-in for Unity's Input (UnityEngine.Input, Touch, TouchPhase, KeyCode): there is no device. The host presses keys
+// with the stand-in call Input.SimulateKey: the key is down (GetKeyDown, GetKey) during the next frame and up (GetKeyUp)
+// in the frame after. No touches; the mouse stays where it is with no button pressed.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public Vector2 deltaPosition;
+        public float deltaTime;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public static class Input
+    {
+        static readonly Dictionary<KeyCode, int> pressFrame = new Dictionary<KeyCode, int>();
+
+        public static bool multiTouchEnabled = true;
+        public static Vector3 mousePosition { get; private set; }
+        public static int touchCount { get { return 0; } }
+
+        // Stand-in only: press key k for the next frame.
+        public static void SimulateKey(KeyCode k) { pressFrame[k] = Time.frameCount + 1; }
+
+        static bool At(KeyCode k, int offset)
+        {
+            int f;
+            return pressFrame.TryGetValue(k, out f) && Time.frameCount == f + offset;
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return At(key, 0); }
+        public static bool GetKey(KeyCode key) { return At(key, 0); }
+        public static bool GetKeyUp(KeyCode key) { return At(key, 1); }
+
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests {
+    // Base of the tests: a fresh engine, an empty save folder, the repository's Resources and the server stand-in.
+    public abstract class GameTest : IDisposable {
+        static StandIn.GameServer server;
+        protected readonly List<string> Errors = new List<string>();
+        readonly string folder;
+
+        protected GameTest() {
+            EngineHost.Reset();
+            folder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EngineHost.PersistentDataPath = folder;
+            if (server == null) {
+                server = StandIn.GameServer.Start();
+                Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+            }
+            Application.logMessageReceived += Collect;
+        }
+
+        void Collect(string message, string stack, LogType type) {
+            if (type == LogType.Exception) Errors.Add(message);
+        }
+
+        // Starts the game as the start command does: the host's scene table, scene 0, then frames.
+        protected void StartGame(float seconds) {
+            Host.Scenes.Register();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            EngineHost.Run(seconds);
+        }
+
+        protected static T Find<T>() where T : UnityEngine.Object {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        public virtual void Dispose() {
+            Application.logMessageReceived -= Collect;
+            EngineHost.Reset();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+    }
+}
