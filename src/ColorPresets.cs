@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Shared tint colours for sprites and text meshes.
-/// </summary>
+// Shared tint colours for sprites and text meshes.
 public static class ColorPresets
 {
     public static readonly Color NORMAL = new Color(1f, 1f, 1f, 1f);
@@ -11,9 +9,7 @@ public static class ColorPresets
     public static readonly Color LIGHT_GREEN = HexColor(0x7CFC00);
     public static readonly Color MAGENTA = new Color(1f, 0f, 1f, 1f);
 
-    /// <summary>
-    /// An RGB int such as 0xA60600 becomes an opaque colour.
-    /// </summary>
+    // An RGB int such as 0xA60600 becomes an opaque colour.
     public static Color HexColor(int rgb)
     {
         return new Color(((rgb >> 16) & 0xFF) / 255f, ((rgb >> 8) & 0xFF) / 255f, (rgb & 0xFF) / 255f, 1f);

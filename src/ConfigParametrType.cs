@@ -1,6 +1,4 @@
-/// <summary>
-/// Simple: one sub-key/value pair; Composite: two or more (see ConfigParametr).
-/// </summary>
+// Simple: one sub-key/value pair; Composite: two or more (see ConfigParametr).
 public enum ConfigParametrType
 {
     Simple,

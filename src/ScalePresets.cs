@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Shared local scales.
-/// </summary>
+// Shared local scales.
 public static class ScalePresets
 {
     public static readonly Vector3 NORMAL = new Vector3(1f, 1f, 1f);

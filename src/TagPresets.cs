@@ -1,6 +1,4 @@
-/// <summary>
-/// Tag names set on scene objects and compared by the code.
-/// </summary>
+// Tag names set on scene objects and compared by the code.
 public static class TagPresets
 {
     public const string BrokenObject = "BrokenObject";

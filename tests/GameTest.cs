@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -18,11 +19,17 @@ namespace Tests {
             folder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             EngineHost.PersistentDataPath = folder;
+            EngineHost.ResourcesRoot = RepoPath("Resources");
             if (server == null) {
                 server = StandIn.GameServer.Start();
                 Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
             }
             Application.logMessageReceived += Collect;
+        }
+
+        // a folder of the repository, found from this file's place at build time
+        protected static string RepoPath(string name, [CallerFilePath] string self = "") {
+            return Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(self)), name);
         }
 
         void Collect(string message, string stack, LogType type) {

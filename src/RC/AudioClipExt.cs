@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// One entry of AudioManager's clip tables: a clip with its id, volume and pitch.
-    /// </summary>
+    // One entry of AudioManager's clip tables: a clip with its id, volume and pitch.
     [Serializable]
     public class AudioClipExt
     {

@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Player options (sound effects, music, Everyplay recording) and the game time scale.
-    /// Setting an option saves it and raises its change event.
-    /// </summary>
+    // Player options (sound effects, music, Everyplay recording) and the game time scale.
+    // Setting an option saves it and raises its change event.
     public static class CoreDataOptions
     {
         public static event Action soundEffectActiveCacheWasChanged;
@@ -41,9 +39,7 @@ namespace RC
             }
         }
 
-        /// <summary>
-        /// The player's choice to record races with Everyplay.
-        /// </summary>
+        // The player's choice to record races with Everyplay.
         public static bool EveryplayEnable
         {
             get { return everyplayEnableCache; }
@@ -55,9 +51,7 @@ namespace RC
             }
         }
 
-        /// <summary>
-        /// Whether the current game mode allows recording; game modes switch it.
-        /// </summary>
+        // Whether the current game mode allows recording; game modes switch it.
         public static bool EveryplayActive
         {
             get { return everyplayActiveCache; }
@@ -68,10 +62,8 @@ namespace RC
             }
         }
 
-        /// <summary>
-        /// Recording runs only when the player enabled it, the game mode allows it and the device
-        /// supports it.
-        /// </summary>
+        // Recording runs only when the player enabled it, the game mode allows it and the device
+        // supports it.
         public static bool EveryplayVideoRecordingActive
         {
             get { return everyplayEnableCache && everyplayActiveCache && EveryplayDeviceSupported; }
@@ -82,17 +74,13 @@ namespace RC
             get { return Everyplay.IsSupported(); }
         }
 
-        /// <summary>
-        /// The default of the recording option when the player has not chosen yet.
-        /// </summary>
+        // The default of the recording option when the player has not chosen yet.
         public static bool EveryplayDeviceActivity
         {
             get { return Everyplay.IsRecordingSupported(); }
         }
 
-        /// <summary>
-        /// While an ad holds the lock, the value is kept but Time.timeScale is not changed.
-        /// </summary>
+        // While an ad holds the lock, the value is kept but Time.timeScale is not changed.
         public static bool LockTimeScaleByAD { get; set; }
 
         public static float GameTimeScale

@@ -5,10 +5,8 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Social and ad settings (defaults here, remote config may override them), Game Center ids,
-    /// the news ticker and the daily tournament data received from the sync server.
-    /// </summary>
+    // Social and ad settings (defaults here, remote config may override them), Game Center ids,
+    // the news ticker and the daily tournament data received from the sync server.
     public static class CoreDataSocial
     {
         public enum Achievements
@@ -40,32 +38,24 @@ namespace RC
         public static Dictionary<Level.Level.LevelName, string> GameCenterLeaderboards = createLeaderboards();
         public static Dictionary<Achievements, string> GameCenterAchievements = createAchievements();
 
-        /// <summary>
-        /// Counts game starts (saved); the Bigfoot offer shows when it is 2 or 12.
-        /// </summary>
+        // Counts game starts (saved); the Bigfoot offer shows when it is 2 or 12.
         public static int BigFootOfferIterator
         {
             get { return PlayerPrefs.GetInt("BigFootOfferIterator", 0); }
             set { PlayerPrefs.SetInt("BigFootOfferIterator", value); }
         }
 
-        /// <summary>
-        /// Today's tournament as last received from the sync server.
-        /// </summary>
+        // Today's tournament as last received from the sync server.
         public static class Tournament
         {
-            /// <summary>
-            /// Id of the alarm counting down to the end of the tournament.
-            /// </summary>
+            // Id of the alarm counting down to the end of the tournament.
             public const string LeftTime = "TournamentLeftTime";
 
             public static bool isDataLoaded = false;
             public static int Seed = 0;
             public static int OldSeed = 0;
             public static int OldRecordSeed = 0;
-            /// <summary>
-            /// Gravity of the tournament track, derived from the seed.
-            /// </summary>
+            // Gravity of the tournament track, derived from the seed.
             public static float Gravity = 9.8f;
             public static List<string> LeadersName = new List<string>();
             public static List<int> LeadersRecord = new List<int>();
@@ -80,17 +70,13 @@ namespace RC
             public static int YesterdayWinnerResult = 0;
             public static CoreData.CarConstructor.PartShortInfo[,] YesterdayWinnerRover = null;
 
-            /// <summary>
-            /// Gravity as shown on the tournament page, for example "9.8".
-            /// </summary>
+            // Gravity as shown on the tournament page, for example "9.8".
             public static string GravityForce
             {
                 get { return Gravity.ToString("0.0", CultureInfo.InvariantCulture); }
             }
 
-            /// <summary>
-            /// The player's last submitted result (saved; the sync packet carries it).
-            /// </summary>
+            // The player's last submitted result (saved; the sync packet carries it).
             public static int OldRecord
             {
                 get { return PlayerPrefs.GetInt("OldTournamentRecord", 0); }

@@ -1,16 +1,13 @@
-using System;
 using RC.SDK;
 using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Loader scene object that starts inactive; GameLoaderController activates it one frame
-    /// after start, when the services and the saved data are ready. On enable it starts each SDK
-    /// wrapper (each Init creates its manager once): the store first, then Game Center (sign-in
-    /// lets SyncManager check the profile), the ad networks before the mediation over them,
-    /// marketing and the rest. A wrapper that fails is logged and the others still start.
-    /// </summary>
+    // Loader scene object that starts inactive; GameLoaderController activates it one frame
+    // after start, when the services and the saved data are ready. On enable it starts each SDK
+    // wrapper (each Init creates its manager once): the store first, then Game Center (sign-in
+    // lets SyncManager check the profile), the ad networks before the mediation over them,
+    // marketing and the rest.
     public class ExtentionsInitializer : MonoBehaviour
     {
         [SerializeField]
@@ -42,18 +39,7 @@ namespace RC
                 appsFlyerSDK, everyplaySDK, helpshiftSDK, gumblerSDK, ktPlaySDK };
             foreach (BaseSDK sdk in sdks)
             {
-                if (sdk == null)
-                {
-                    continue;
-                }
-                try
-                {
-                    sdk.Init();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                sdk.Init();
             }
         }
     }

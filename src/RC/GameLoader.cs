@@ -2,14 +2,12 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Loader scene: loads the bundled content, then the saved game (which needs the content),
-    /// then asks the config server (CoreDataConfigManager.LoadingConfigWasComplete reports the
-    /// answer). This runs in Start, after every Awake of the scene, so GameSystemInitializer has
-    /// started the services (Analytics, time counter) by then. Later, when the game comes back
-    /// to the foreground, the config is asked for again; the "CanLoadedNewConfig" alarm set after
-    /// a download allows a new download.
-    /// </summary>
+    // Loader scene: loads the bundled content, then the saved game (which needs the content),
+    // then asks the config server (CoreDataConfigManager.LoadingConfigWasComplete reports the
+    // answer). This runs in Start, after every Awake of the scene, so GameSystemInitializer has
+    // started the services (Analytics, time counter) by then. Later, when the game comes back
+    // to the foreground, the config is asked for again; the "CanLoadedNewConfig" alarm set after
+    // a download allows a new download.
     public class GameLoader : MonoBehaviour
     {
         private bool wentToBackground = false;

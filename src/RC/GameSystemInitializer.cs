@@ -3,14 +3,12 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Loader scene: starts the game's services from their prefabs in Awake, before any Start of
-    /// the scene (GameLoader loads the data in Start). Each Init makes its own instance once and
-    /// keeps it across scenes. Order: the time counter first (with AlarmListner on it, which
-    /// applies alarm and new-day effects), then Analytics (the currency and the config loader log
-    /// to it), audio, and the managers that react to data, sign-in and server answers.
-    /// Game Center and Everyplay start with the other SDKs in ExtentionsInitializer.
-    /// </summary>
+    // Loader scene: starts the game's services from their prefabs in Awake, before any Start of
+    // the scene (GameLoader loads the data in Start). Each Init makes its own instance once and
+    // keeps it across scenes. Order: the time counter first (with AlarmListner on it, which
+    // applies alarm and new-day effects), then Analytics (the currency and the config loader log
+    // to it), audio, and the managers that react to data, sign-in and server answers.
+    // Game Center and Everyplay start with the other SDKs in ExtentionsInitializer.
     public class GameSystemInitializer : MonoBehaviour
     {
         [SerializeField]
@@ -40,19 +38,6 @@ namespace RC
             SyncManager.Init(syncManager);
             HalloweenActivityManager.Init(halloweenActivityManager);
             NotificationManager.InitRemoteNotification();
-
-            // The prefabs are only templates: once copied they are switched off, so they never
-            // run as scene objects (a GlobalTimeCounter that gets disabled saves and stops the
-            // shared alarms).
-            MonoBehaviour[] prefabs = { globalTimeCounter, analytics, audioManager, trophyActivityManager,
-                syncManager, halloweenActivityManager };
-            foreach (MonoBehaviour prefab in prefabs)
-            {
-                if (prefab.gameObject != gameObject)
-                {
-                    prefab.gameObject.SetActive(false);
-                }
-            }
         }
     }
 }

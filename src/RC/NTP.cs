@@ -4,11 +4,9 @@ using System.Globalization;
 
 namespace RC
 {
-    /// <summary>
-    /// Network time (UTC). The source is the machine's clock; if the environment variable
-    /// GAME_CLOCK holds an ISO date-time, the clock starts at that instant when this class is
-    /// first used and runs on from there. The source always answers, so IsOk is always true.
-    /// </summary>
+    // Network time (UTC). The source is the machine's clock; if the environment variable
+    // GAME_CLOCK holds an ISO date-time, the clock starts at that instant when this class is
+    // first used and runs on from there. The source always answers, so IsOk is always true.
     public class NTP
     {
         private static readonly NTP instance = new NTP();
@@ -41,9 +39,7 @@ namespace RC
             get { return DateNow; }
         }
 
-        /// <summary>
-        /// Called by NetworkTime when the time was (re)received.
-        /// </summary>
+        // Called by NetworkTime when the time was (re)received.
         internal void TimeReceived()
         {
             if (DateChanged != null)

@@ -2,10 +2,8 @@ using System;
 
 namespace RC
 {
-    /// <summary>
-    /// Requests the network time (see NTP). The source answers at once, so a request raises
-    /// NTP.DateChanged and OnServerTimeHaveUpdated before it returns.
-    /// </summary>
+    // Requests the network time (see NTP). The source answers at once, so a request raises
+    // NTP.DateChanged and OnServerTimeHaveUpdated before it returns.
     public static class NetworkTime
     {
         public static Action OnServerTimeHaveUpdated = () => { };

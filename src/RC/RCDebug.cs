@@ -4,11 +4,9 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Copies every Debug log message (from any thread) to RCDebug.log in
-    /// Application.persistentDataPath, one line per message with time and type; errors and
-    /// exceptions are followed by their stack trace. The file is started anew on each launch.
-    /// </summary>
+    // Copies every Debug log message (from any thread) to RCDebug.log in
+    // Application.persistentDataPath, one line per message with time and type; errors and
+    // exceptions are followed by their stack trace. The file is started anew on each launch.
     public static class RCDebug
     {
         private const string LOG_FILE_NAME = "RCDebug.log";

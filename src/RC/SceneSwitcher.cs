@@ -4,16 +4,12 @@ using UnityEngine.SceneManagement;
 
 namespace RC
 {
-    /// <summary>
-    /// Switches between the game's scenes behind a cross-fade cover. The cover goes on when a
-    /// switch starts (or by TurnOnCrossFadeElement) and the new scene takes it off, either with
-    /// the fade-in or at once; while it is on, sound effects are muted (AudioManager).
-    /// </summary>
+    // Switches between the game's scenes behind a cross-fade cover. The cover goes on when a
+    // switch starts (or by TurnOnCrossFadeElement) and the new scene takes it off, either with
+    // the fade-in or at once; while it is on, sound effects are muted (AudioManager).
     public static class SceneSwitcher
     {
-        /// <summary>
-        /// Values are the build indexes of the scenes.
-        /// </summary>
+        // Values are the build indexes of the scenes.
         public enum Scene
         {
             Loader = 0,
@@ -23,10 +19,8 @@ namespace RC
 
         public static bool CrossFadeActive { get; private set; }
 
-        /// <summary>
-        /// Covers the screen and loads the scene at the end of this frame, so the caller can still
-        /// prepare the level (CoreData.CurrentLevel) after this call. The runner runs the switch.
-        /// </summary>
+        // Covers the screen and loads the scene at the end of this frame, so the caller can still
+        // prepare the level (CoreData.CurrentLevel) after this call. The runner runs the switch.
         public static void SwitchToScene(Scene scene, MonoBehaviour runner)
         {
             TurnOnCrossFadeElement();

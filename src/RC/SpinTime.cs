@@ -3,12 +3,10 @@ using UnityEngine;
 
 namespace RC
 {
-    /// <summary>
-    /// Free roulette spins are given at the times of day in TimerPresets.SpinsTimes (device
-    /// local time). The time of the last free spin is saved together with the offset between the
-    /// device clock and network time at that moment; later checks measure "now" as network time
-    /// plus that saved offset, so moving the device clock does not give extra spins.
-    /// </summary>
+    // Free roulette spins are given at the times of day in TimerPresets.SpinsTimes (device
+    // local time). The time of the last free spin is saved together with the offset between the
+    // device clock and network time at that moment; later checks measure "now" as network time
+    // plus that saved offset, so moving the device clock does not give extra spins.
     public static class SpinTime
     {
         private const string PREV_FREE_SPIN_TIME = "PrevFreeSpinTime";
@@ -26,10 +24,8 @@ namespace RC
             }
         }
 
-        /// <summary>
-        /// Device local time minus network time, as saved with the last free spin; before any
-        /// save, the current difference.
-        /// </summary>
+        // Device local time minus network time, as saved with the last free spin; before any
+        // save, the current difference.
         public static TimeSpan PrevFreeSpinTimeOffset
         {
             get
@@ -60,9 +56,7 @@ namespace RC
             return TimerPresets.TimeToGiveSpin(prev.Value);
         }
 
-        /// <summary>
-        /// How many spin times have passed since the last free spin.
-        /// </summary>
+        // How many spin times have passed since the last free spin.
         public static int CountOfDateToGiveSpin()
         {
             DateTime? prev = PrevFreeSpinTime;

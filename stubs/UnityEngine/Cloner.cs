@@ -65,6 +65,14 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                     var ft = f.FieldType;
+                    // Unity's serializer never leaves arrays, lists and serializable classes (UnityEvent, AnimationCurve...) null
+                    if (f.GetValue(c) == null && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && !typeof(Delegate).IsAssignableFrom(ft) && UnitySerializable(ft))
+                    {
+                        if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                        else if (ft.IsClass && !ft.IsAbstract && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                            f.SetValue(c, Activator.CreateInstance(ft, true));
+                        continue;
+                    }
                     bool isGo = ft == typeof(GameObject);
                     if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract
                         || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour))) continue;

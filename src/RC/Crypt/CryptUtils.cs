@@ -2,12 +2,10 @@ using System.Text;
 
 namespace RC.Crypt
 {
-    /// <summary>
-    /// Symmetric XOR used by the save protection (strings) and the remote config (bytes).
-    /// The key is used as its bytes from the least significant one up to the highest non-zero
-    /// one (0xDEADBEEF gives EF BE AD DE), repeated over the data: item i is XORed with key byte
-    /// i % n. Applying it twice gives the input back. Config bytes are UTF-8 text once decoded.
-    /// </summary>
+    // Symmetric XOR used by the save protection (strings) and the remote config (bytes).
+    // The key is used as its bytes from the least significant one up to the highest non-zero
+    // one (0xDEADBEEF gives EF BE AD DE), repeated over the data: item i is XORed with key byte
+    // i % n. Applying it twice gives the input back. Config bytes are UTF-8 text once decoded.
     public static class CryptUtils
     {
         public static string CryptDecriptString(string data, ulong key)

@@ -1,9 +1,7 @@
 namespace RC.Currency
 {
-    /// <summary>
-    /// The game's currencies. The name is part of the save key ("Currency_" + type), so members
-    /// must not be renamed.
-    /// </summary>
+    // The game's currencies. The name is part of the save key ("Currency_" + type), so members
+    // must not be renamed.
     public enum CurrencyType
     {
         COINS = 0,

@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace RC.Level
 {
-    /// <summary>
-    /// Scene-set description of a planet level: which level, its price, its place in the menu
-    /// and the parts that may not be used on it.
-    /// </summary>
+    // Scene-set description of a planet level: which level, its price, its place in the menu
+    // and the parts that may not be used on it.
     [Serializable]
     public class LevelInfo
     {

@@ -6,10 +6,8 @@ using UnityEngine;
 
 namespace RC.Level
 {
-    /// <summary>
-    /// The level being played: its saved records and statistics (copied from and back to
-    /// LevelData), and the values of the current run (energy, distance, coins, time points).
-    /// </summary>
+    // The level being played: its saved records and statistics (copied from and back to
+    // LevelData), and the values of the current run (energy, distance, coins, time points).
     [Serializable]
     public class LevelParam
     {
@@ -43,9 +41,7 @@ namespace RC.Level
         public float flightTime;
         public float energyLimit;
         public float energyRealLimit;
-        /// <summary>
-        /// Share of the level length reached, 0..1; follows mileage.
-        /// </summary>
+        // Share of the level length reached, 0..1; follows mileage.
         public float progress;
         public int Coin;
         public int countOfBox;
@@ -58,9 +54,7 @@ namespace RC.Level
 
         public event EventHandler mileageWasChanged;
         public event EventHandler energyWasChanged;
-        /// <summary>
-        /// Raised when energy drops to zero.
-        /// </summary>
+        // Raised when energy drops to zero.
         public event EventHandler energyIsEmpty;
         public Action RealTimePointWasChanged = () => { };
 
@@ -83,9 +77,7 @@ namespace RC.Level
             }
         }
 
-        /// <summary>
-        /// Never below zero.
-        /// </summary>
+        // Never below zero.
         public float energy
         {
             get { return energyCache; }
@@ -102,10 +94,8 @@ namespace RC.Level
             }
         }
 
-        /// <summary>
-        /// Coins picked up or awarded in this level go straight to the wallet; Coin keeps the
-        /// level's share. Callers log the analytics event themselves.
-        /// </summary>
+        // Coins picked up or awarded in this level go straight to the wallet; Coin keeps the
+        // level's share. Callers log the analytics event themselves.
         public void addCoin(int coins)
         {
             Coin += coins;
@@ -117,10 +107,8 @@ namespace RC.Level
             CurrencyManager.AddMoney(candy, CurrencyType.CANDY, CurrencyManager.REASON_OF_CHANGE.none);
         }
 
-        /// <summary>
-        /// Resets the values of the run before a restart; records, statistics and the level
-        /// itself stay. RealTimePoint gets a new list because RecordTimePoint may share the old one.
-        /// </summary>
+        // Resets the values of the run before a restart; records, statistics and the level
+        // itself stay. RealTimePoint gets a new list because RecordTimePoint may share the old one.
         public void clearLevel()
         {
             RealTimePoint = new List<double>();
