@@ -48,9 +48,9 @@ namespace Host {
             if (a.Length == 0) return true;
             switch (a[0]) {
                 case "tap": {
-                    var item = FindActive(a[1]);
+                    var item = FindActive(string.Join(" ", a.Skip(1)));
                     var ui = item == null ? null : item.GetComponent<tk2dUIItem>();
-                    if (ui == null) Console.WriteLine("no active UI item " + a[1]); else ui.SimulateTap();
+                    if (ui == null) Console.WriteLine("no active UI item " + string.Join(" ", a.Skip(1))); else ui.SimulateTap();
                     EngineHost.Frame();
                     break;
                 }
@@ -78,8 +78,8 @@ namespace Host {
         static GameObject FindActive(string name) {
             var go = EngineHost.Find(name);
             if (go != null) return go;
-            // a name shared by several objects: the one that holds a UI item first
-            var all = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy && o.name == name).ToList();
+            // a name shared by several objects: the one that holds a UI item first; a line break in a name is typed as a space
+            var all = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy && o.name.Replace('\n', ' ') == name).ToList();
             return all.FirstOrDefault(o => o.GetComponent<tk2dUIItem>() != null) ?? all.FirstOrDefault();
         }
 

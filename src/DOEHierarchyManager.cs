@@ -104,14 +104,11 @@ public class DOEHierarchyManager : MonoBehaviour, DOEAbstractManager, DOEExecuta
         }
     }
 
-    /// <summary>
-    /// This toggles pause just like DOETogglePause, so calling it twice resumes playback.
-    /// </summary>
     public void DOEPause()
     {
         foreach (var item in children)
         {
-            item.DOETogglePause();
+            item.DOEPause();
         }
     }
 

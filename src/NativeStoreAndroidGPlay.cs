@@ -132,6 +132,7 @@ public class NativeStoreAndroidGPlay : BaseSDKManager, IStoreListener
         m_StoreExtensionProvider = extensions;
         
         NativeStore.ShopPriceIsLoaded = true;
+        NativeSDK.ShopPriceWasLoaded();
     }
    
 

@@ -853,7 +853,7 @@ namespace RC
                     // The checksum covers only fields 0, 1, 2, 4 and 7, and is checked only when
                     // more than seven fields are present. A rejected level falls through as an
                     // empty array, so an entry with LevelId 0 is still built.
-                    if (lvlData.Length > 7 && !CoreDataProtection.CheckData("Level_" + CoreData.CurrentLevel.levelID,
+                    if (lvlData.Length > 7 && !CoreDataProtection.CheckData("Level_" + lvlID,
                         lvlData[0].ToString()
                         + lvlData[1].ToString()
                         + lvlData[2].ToString()

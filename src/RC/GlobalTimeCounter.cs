@@ -448,7 +448,7 @@ namespace RC
             DateTime now = DateTime.UtcNow;
             // Same total as saved on hide plus the running session; showApplicationTime is default
             // until the first show, so the clamp yields zero then.
-            TimeSpan sessionUptime = now.Ticks - showApplicationTime.Ticks > 0 ? new TimeSpan(now.Ticks - showApplicationTime.Ticks) : new TimeSpan(0);
+            TimeSpan sessionUptime = showApplicationTime != default(DateTime) && now.Ticks - showApplicationTime.Ticks > 0 ? new TimeSpan(now.Ticks - showApplicationTime.Ticks) : new TimeSpan(0);
             if (PlayerPrefs.HasKey("Globaltime.ApplicationUptime"))
             {
                 long applicationTotal = Convert.ToInt64(PlayerPrefs.GetString("Globaltime.ApplicationUptime", "0"));

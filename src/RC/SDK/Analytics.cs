@@ -122,6 +122,7 @@ namespace RC.SDK
       else
       {
         LogEventInstall();
+        PlayerPrefs.SetInt("Analytics.sessionCount", sessionCount);
       }
     }
 

@@ -24,8 +24,7 @@ public class HalloweenEventOffer : BaseWindow {
 	}
 	
 	protected override void OnDisable(){
-		// base.OnDisable is not called here, so the SplashBase time scale restore does not run for
-		// this window.
+		base.OnDisable();
 		btn_open.OnButtonClick -= openAction;
 	}
 

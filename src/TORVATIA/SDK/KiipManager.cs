@@ -81,11 +81,10 @@ namespace RC.SDK
             }
 
             // Both conditions must hold to block: a player with few starts is still allowed once
-            // install age reaches AdBeforeHours. TimeAfterInstall.Hours is the hours component
-            // only, so 1 day 2 hours counts as 2.
+            // install age reaches AdBeforeHours.
             if (CoreData.MainData.CountOfStartingGame <= CoreDataSocial.AdBeforeStartsIteration)
             {
-                if (CoreData.TimeAfterInstall.Hours < CoreDataSocial.AdBeforeHours)
+                if (CoreData.TimeAfterInstall.TotalHours < CoreDataSocial.AdBeforeHours)
                 {
                     Debug.Log("Kiip: Kiip does not showed, CoreData.MainData.CountOfStartingGame: " + CoreData.MainData.CountOfStartingGame + " <= " + CoreDataSocial.AdBeforeStartsIteration);
                     Debug.Log("Kiip: Kiip does not showed, CoreData.TimeAfterInstall: " + CoreData.TimeAfterInstall.TotalHours + " < " + CoreDataSocial.AdBeforeHours);

@@ -86,7 +86,7 @@ namespace RC.SDK
             Debug.Log("MobMediation.ShowInterstitial: " + window_id);
             if (CoreData.MainData.CountOfStartingGame <= CoreDataSocial.AdBeforeStartsIteration)
             {
-                if (CoreData.TimeAfterInstall.Hours < CoreDataSocial.AdBeforeHours)
+                if (CoreData.TimeAfterInstall.TotalHours < CoreDataSocial.AdBeforeHours)
                 {
                     Debug.Log("MobMediation: MobMediation does not showed, CoreData.MainData.CountOfStartingGame: " + CoreData.MainData.CountOfStartingGame + " <= " + CoreDataSocial.AdBeforeStartsIteration);
                     Debug.Log("MobMediation: MobMediation does not showed, CoreData.TimeAfterInstall: " + CoreData.TimeAfterInstall.TotalHours + " < " + CoreDataSocial.AdBeforeHours);
