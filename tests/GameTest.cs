@@ -20,6 +20,9 @@ namespace Tests {
             Directory.CreateDirectory(folder);
             EngineHost.PersistentDataPath = folder;
             EngineHost.ResourcesRoot = RepoPath("Resources");
+            // each test starts as a new process would: the loaders' statics empty, the analytics sender on this folder
+            FreshProcess.Forget();
+            typeof(AWSSDK.AWSKinesisFirehose.AwsKinesisFirehose).GetField("PERSISTENT_DATA_PATH", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, folder);
             if (server == null) {
                 server = StandIn.GameServer.Start();
                 Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using RC;
+using RC.Currency;
+using RC.RoverPart;
+using UnityEngine;
+
+namespace Tests {
+    // Tests of loaded data: start as a new process would, and leave the statics as one would find them.
+    public abstract class FreshGameTest : GameTest {
+        protected FreshGameTest() { FreshProcess.Forget(); }
+
+        public override void Dispose() {
+            base.Dispose();
+            FreshProcess.Forget();
+        }
+    }
+
+    // The game keeps its loaded data in statics, which a new process starts empty: Forget empties the ones the
+    // loaders fill (so the next load reads the save folder), Restart saves, drops the engine and forgets.
+    static class FreshProcess {
+        public static void Forget() {
+            CoreDataLoader.ClearAllLoadedPointer();
+            CoreData.AllLevel.Clear();
+            GamePartData.UserParts.Clear();
+            GamePartData.NewParts.Clear();
+            GamePartData.PartsLevels.Clear();
+            CoreDataShop.ListPurchasedEquipmentId.Clear();
+            CoreDataShop.ActiveEquipmentPack.Clear();
+            CurrencyManager.ClearAllCurrency();
+            CoreData.CarConstructor.PreloadedRoverZoneIsClear = true;
+            GlobalTimeCounter.ClearAllAlarms();
+            CoreData.gameState = CoreData.GameState.mainMenu;
+            CoreDataConfigManager.ConfigWasLoaded = false;
+            typeof(CoreDataConfigManager).GetField("currentSessionCounter", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, 0);
+            foreach (FieldInfo f in typeof(CoreData.MainData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                if (f.FieldType == typeof(int) && f.Name.EndsWith("Cache")) f.SetValue(null, 0);
+        }
+
+        // frames until done() holds (server answers take wall-clock time)
+        public static bool RunUntil(Func<bool> done, double seconds = 5) {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!done() && DateTime.UtcNow < end) { EngineHost.Frame(); Thread.Sleep(2); }
+            return done();
+        }
+
+        public static void Restart() {
+            string path = EngineHost.PersistentDataPath;
+            PlayerPrefs.Save();
+            EngineHost.Reset();
+            EngineHost.PersistentDataPath = path;
+            Forget();
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using RC;
+using RC.Currency;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+    public class SyncTests : FreshGameTest {
+        readonly string player = Environment.GetEnvironmentVariable("GAME_PLAYER_ID");
+        // a new account on the server each test (the game reads a Play Games id "gNNN" as "G:NNN")
+        readonly string me = "G:" + Guid.NewGuid().ToString("N");
+
+        public SyncTests() {
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "g" + me.Substring(2));
+            PlayerPrefs.SetInt("splashTutorial_2", 1);
+            PlayerPrefs.SetInt("totalCountOfRace", 1);
+        }
+
+        public override void Dispose() {
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", player);
+            base.Dispose();
+        }
+
+        static int Coins { get { return CurrencyManager.GetCurrency(CurrencyType.COINS).Balance; } }
+
+        [Fact]
+        public void ProfileIsCheckedUploadedAndMerged() {
+            CurrencyManager.SetMoney(900, CurrencyType.COINS);
+            StartGame(1);
+            // profile_check answers "sync": the profile is uploaded and the server's sync id kept
+            Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
+            // another device synced since (stale id here) and this one spent coins: merge keeps the larger count
+            CoreDataSync.service_lastSyncID = 0;
+            CurrencyManager.SetMoney(200, CurrencyType.COINS);
+            SyncManager.StartForceSync();
+            Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
+            Assert.Equal(900, Coins);
+        }
+
+        [Fact]
+        public void AccountSwitchKeepsEachPlayersProgress() {
+            CoreDataLoader.LoadContentFromAsset();
+            CoreDataLoader.LoadAllData();
+            CurrencyManager.SetMoney(4321, CurrencyType.COINS);
+            PlayerPrefsX.SetStringArray("AllGCUserID", new[] { me });
+            PlayerPrefs.SetString("GCUserDataBy_0", CoreDataSync.GetJSonSyncData(me).ToJSon());
+            // the device was last used by another account, with 777 coins
+            CurrencyManager.SetMoney(777, CurrencyType.COINS);
+            PlayerPrefs.SetString("OldGCUserID", "someone-else");
+            FreshProcess.Restart();
+            StartGame(1);
+            Assert.True(FreshProcess.RunUntil(() => PlayerPrefs.GetString("OldGCUserID") == me));
+            Assert.Equal(4321, Coins);
+            Assert.Equal(new[] { me, "someone-else" }, PlayerPrefsX.GetStringArray("AllGCUserID"));
+            Assert.Contains("777", PlayerPrefs.GetString("GCUserDataBy_1"));
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Xunit;
+
+namespace Tests {
+    public class TextFormatterTests : GameTest {
+        // saved records and config floats are read with either decimal mark
+        [Theory]
+        [InlineData("512.5", 512.5f)]
+        [InlineData("512,5", 512.5f)]
+        [InlineData("-10", -10f)]
+        public void FloatsParseWithEitherDecimalMark(string text, float value) {
+            Assert.Equal(value, TextFormatter.ConvertStringToFloat(text));
+        }
+
+        // timers show the two largest units
+        [Theory]
+        [InlineData(5f, "05{3}")]
+        [InlineData(65f, "01{2} 05{3}")]
+        [InlineData(3725f, "01{1} 02{2}")]
+        [InlineData(90061f, "01{0} 01{1}")]
+        public void TimersShowTheTwoLargestUnits(float seconds, string shown) {
+            string expected = string.Format(shown, TextPresets.Get(TextPresets.TEXT_FORMATTER_D), TextPresets.Get(TextPresets.TEXT_FORMATTER_H),
+                TextPresets.Get(TextPresets.TEXT_FORMATTER_M), TextPresets.Get(TextPresets.TEXT_FORMATTER_S));
+            Assert.Equal(expected, TextFormatter.FormatTimeHhmmss(seconds));
+        }
+    }
+}
