@@ -19,10 +19,11 @@ namespace Tests {
             var moon = CoreData.GameModes.Moon.ChallengeData;
             moon.Attempts = moon.MaxAttempts;
             moon.Attempts = moon.MaxAttempts - 1;     // a life lost starts its refill timer
+            RC.MiniGame.MiniGames.MaxCountOfSpins = 3;    // the default; a config in an earlier test may change it
             CoreData.SpinsAvailable = 0;
             SpinTime.SaveSpinTime();                   // the free spin was just taken
             GlobalTimeCounter.AddNewAlarm("DailyChallengeTimer", 3600);
-            NotificationManager.UpdateLocalNotifications();
+            UnityEngine.EngineHost.Pause(true);        // the game goes to the background
             Assert.InRange(Scheduled("MoonAttempts").Value, 1, (int)GlobalTimeCounter.GetLeftTime("MoonAttempts1"));
             Assert.InRange(Scheduled("SpinsRemains").Value, 1, 24 * 3600);
             Assert.InRange(Scheduled("DailyChallengeTimer").Value - (int)TimerPresets.Restart_new_daily_notif, 3598, 3600);

@@ -38,6 +38,17 @@ namespace RC
             SyncManager.Init(syncManager);
             HalloweenActivityManager.Init(halloweenActivityManager);
             NotificationManager.InitRemoteNotification();
+            // The reminders (lives, spins, events) are scheduled each time the game goes to the background.
+            GlobalTimeCounter.OnApplicationActive -= scheduleReminders;
+            GlobalTimeCounter.OnApplicationActive += scheduleReminders;
+        }
+
+        private static void scheduleReminders(int state)
+        {
+            if (state == 0)
+            {
+                NotificationManager.UpdateLocalNotifications();
+            }
         }
     }
 }
