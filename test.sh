@@ -4,4 +4,4 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/Tests.csproj -v q -nologo
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow -xml tests/bin/result.xml "$@"
+timeout 3000 mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow -xml tests/bin/result.xml "$@"

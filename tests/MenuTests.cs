@@ -1,23 +1,32 @@
-using System;
-using System.IO;
 using RC;
-using UnityEngine;
+using TORDATOR;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests {
     public class MenuTests : MenuTest {
+        // Job 5: one offer at start, the mode tiles, page moves and back; the offer's play starts a daily challenge.
         [Fact]
-        public void Explore() {
-            var f = Environment.GetEnvironmentVariable("EXPLORE");
-            if (f == null) return;
-            StartMenu(() => { var p = Environment.GetEnvironmentVariable("EXPLORE_PREFS"); if (p != null) foreach (var kv in p.Split(';')) PlayerPrefs.SetInt(kv.Split('=')[0], int.Parse(kv.Split('=')[1])); });
-            foreach (var line in File.ReadAllLines(f)) {
-                if (line.StartsWith("#")) continue;
-                Console.WriteLine("> " + line);
-                if (line.StartsWith("cs ")) { continue; }
-                Host.Program.Command(line);
+        public void TilesPagesBackAndTheOfferAtStart() {
+            StartMenu();
+            Assert.Equal("DailyChallengeOffer", Top);
+            Do("key Escape");
+            Assert.Null(Top);
+            var screen = Screen;
+            foreach (var tile in new[] { "Planets", "Challenges", "Tournaments", "Trophies", "Minigames" }) Assert.Contains("[MainMesh] " + tile, screen);
+            Assert.DoesNotContain("Cash games", screen);   // only after more than 3 starts
+            var pages = new[] { "Planets", "PlayMenu", "Challenges", "TiersOfChallengesMenu", "Trophies", "TrophyMenu",
+                "Minigames", "MiniGames", "SettingsButton", "Settings" };
+            for (int i = 0; i < pages.Length; i += 2) {
+                Do("tap " + pages[i], "wait 1");
+                Assert.Equal(pages[i + 1], PageController.CurrentPage.ToString());
+                Do("key Escape", "wait 1");
+                Assert.Equal(Pages.Id.MainMenu, PageController.CurrentPage);
             }
-            foreach (var e in Errors) Console.WriteLine("ERR " + e);
+            Do("tap Challenges", "wait 1", "tap dailyChallengeButton", "tap btn_play", "wait 2");
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.Equal(CoreData.GameModes.DailyChallenges, CoreData.gameMode);
+            Assert.Empty(Errors);
         }
     }
 }

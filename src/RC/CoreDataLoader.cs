@@ -569,6 +569,9 @@ namespace RC
                     if (!CoreDataShop.AllParts.ContainsKey(partData.PartType))
                     {
                         CoreDataShop.AllParts.Add(partData.PartType, partData);
+                        // The parts shop lists its cards from GamePartData.AllParts, by category.
+                        if (!GamePartData.AllParts.ContainsKey(partData.Category)) GamePartData.AllParts.Add(partData.Category, new List<CoreDataShop.PartType>());
+                        if (!GamePartData.AllParts[partData.Category].Contains(partData.PartType)) GamePartData.AllParts[partData.Category].Add(partData.PartType);
                     }
                 }
             }

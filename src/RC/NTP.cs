@@ -5,13 +5,15 @@ using System.Globalization;
 namespace RC
 {
     // Network time (UTC). The source is the machine's clock; if the environment variable
-    // GAME_CLOCK holds an ISO date-time, the clock starts at that instant when this class is
-    // first used and runs on from there. The source always answers, so IsOk is always true.
+    // GAME_CLOCK holds an ISO date-time, the clock starts at that instant when the setting is
+    // first seen (read at each use, so a changed setting restarts it) and runs on from there.
+    // The source always answers, so IsOk is always true.
     public class NTP
     {
         private static readonly NTP instance = new NTP();
-        private static readonly DateTime? clockStart = readClockSetting();
-        private static readonly Stopwatch sinceStart = Stopwatch.StartNew();
+        private static string clockSetting;
+        private static DateTime? clockStart;
+        private static Stopwatch sinceStart = Stopwatch.StartNew();
 
         public event Action<DateTime> DateChanged;
 
@@ -31,7 +33,17 @@ namespace RC
 
         public DateTime DateNow
         {
-            get { return clockStart.HasValue ? clockStart.Value + sinceStart.Elapsed : DateTime.UtcNow; }
+            get
+            {
+                string setting = Environment.GetEnvironmentVariable("GAME_CLOCK");
+                if (setting != clockSetting)
+                {
+                    clockSetting = setting;
+                    clockStart = readClockSetting(setting);
+                    sinceStart = Stopwatch.StartNew();
+                }
+                return clockStart.HasValue ? clockStart.Value + sinceStart.Elapsed : DateTime.UtcNow;
+            }
         }
 
         public DateTime Date
@@ -48,9 +60,8 @@ namespace RC
             }
         }
 
-        private static DateTime? readClockSetting()
+        private static DateTime? readClockSetting(string setting)
         {
-            string setting = Environment.GetEnvironmentVariable("GAME_CLOCK");
             if (string.IsNullOrEmpty(setting))
             {
                 return null;

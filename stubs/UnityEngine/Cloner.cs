@@ -165,6 +165,9 @@ namespace UnityEngine
             var uo = v as Object;
             if (uo != null) { object m; return map.TryGetValue(uo, out m) ? m : uo; }
             var t = v.GetType();
+            // a serializable struct of the game's (a card's sides...) is copied with its references remapped, as Unity does
+            if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsSerializable && !IsBcl(t) && !IsStandIn(t) && depth <= 8)
+            { var box = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(v); foreach (var f in PlainSerializedFields(t)) f.SetValue(box, CloneValue(f.GetValue(v), map, depth + 1)); return box; }
             if (t.IsValueType || v is string || v is Delegate || v is Type || depth > 8) return v;
             if (t.IsArray)
             {

@@ -161,6 +161,7 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.Unload();
             Time.Reset();
+            Input.Reset();   // a key pressed in one test must not fire again when the frame count restarts
             fixedAccumulator = 0;
             focused = false;
         }

@@ -35,6 +35,7 @@ namespace UnityEngine
 
         // Stand-in only: press key k for the next frame.
         public static void SimulateKey(KeyCode k) { pressFrame[k] = Time.frameCount + 1; }
+        internal static void Reset() { pressFrame.Clear(); }
 
         static bool At(KeyCode k, int offset)
         {

@@ -1,0 +1,36 @@
+using RC;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests {
+    public class ChallengeTests : MenuTest {
+        // Job 7: tiers, buying a tier (store: unpaid), play a level, no lives: more for coins or for a video.
+        [Fact]
+        public void TiersLivesAndPlay() {
+            StartMenu();
+            Do("key Escape", "tap Challenges", "wait 1");
+            var moon = CoreData.GameModes.Moon.ChallengeData;
+            Assert.Equal(ChallengeData.ChallengeStatus.UNLOCKED, moon.GetTierStatus(0));
+            Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
+            Do("tap buyButton", "wait 1");
+            Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
+            Do("tap Level 0", "wait 2");
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, ((GameModeChallenges)CoreData.gameMode).ChallengeId);
+            moon.Attempts = 0;
+            Coins = 1000;
+            Do("tap BtnPlay");
+            Assert.Equal("NoDailyLivesMessage", Top);
+            Do("tap btnPayCoins");
+            Assert.Equal(1000 - 3 * ChallengeData.LIFE_PRICE, Coins);
+            Assert.Equal(3, moon.Attempts);
+            Assert.Equal(ChallengeData.LIFE_PRICE + ChallengeData.LIFE_PRICEADD, ChallengeData.DailyLivePrice);
+            Assert.NotEqual(CoreData.GameState.carBuild, CoreData.gameState);   // the race starts
+            moon.Attempts = 0;
+            RC.UI.NoDailyLivesMessage.instance.ShowMessage();
+            Do("tap btnWatchVideo", "wait 2");
+            Assert.Equal(3, moon.Attempts);
+            Assert.Empty(Errors);
+        }
+    }
+}

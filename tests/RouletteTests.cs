@@ -1,0 +1,69 @@
+using System;
+using RC;
+using RC.MiniGame;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+    // Job 11: the roulette page: a pull spins to a weighted sector and its prize is granted; an unclaimed prize is
+    // kept and granted on the next visit; free spins come on the spin timer; buying spins answers unpaid.
+    public class RouletteTests : MenuTest {
+        readonly float[] probabilities = (float[])Sectors.SectorProbabilities.Clone();
+        readonly System.Collections.Generic.List<DateTime> slots = TimerPresets.SpinsTimes;
+        public override void Dispose() { Sectors.SectorProbabilities = probabilities; TimerPresets.SpinsTimes = slots; base.Dispose(); }
+
+        // only sector n (1-based, a Coins sector worth 100 on the host's wheel) can come up
+        static void Only(int n) {
+            Sectors.SectorProbabilities = new float[Sectors.NUMBER_OF_SECTORS];
+            Sectors.SectorProbabilities[n - 1] = 1f;
+        }
+
+        void OpenRoulette(int spins) {
+            StartMenu(() => { Only(2); PlayerPrefs.SetInt("WereGivenSpin", 1); });
+            CloseSplashes();
+            CoreData.SpinsAvailable = spins;
+            Do("tap Minigames", "wait 1");
+        }
+
+        [Fact]
+        public void PullSpinsToTheWeightedSectorAndGrantsItsPrize() {
+            OpenRoulette(1);
+            int coins = Coins;
+            Do("tap lever", "wait 6");
+            Assert.Equal(1, Sectors.CurrentSectorIndex);
+            Assert.Equal(0, CoreData.SpinsAvailable);
+            Assert.Equal(1, PlayerPrefs.GetInt("RouletteCurrentSectorIndex"));
+            Assert.Equal("Coins", PlayerPrefs.GetString("RouletteCurrentSectorType"));
+            Do("tap okBtn", "wait 1");
+            Assert.Equal(coins + Sectors.SectorValues[1], Coins);
+            Assert.False(PlayerPrefs.HasKey("RouletteCurrentSectorIndex"));
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void UnclaimedPrizeIsGrantedOnTheNextVisit() {
+            StartMenu(() => { PlayerPrefs.SetInt("RouletteCurrentSectorIndex", 1); PlayerPrefs.SetString("RouletteCurrentSectorType", "Coins"); PlayerPrefs.SetInt("WereGivenSpin", 1); });
+            CloseSplashes();
+            int coins = Coins;
+            Do("tap Minigames", "wait 2");
+            Do("tap okBtn", "wait 1");
+            Assert.Equal(coins + Sectors.SectorValues[1], Coins);
+            Assert.False(PlayerPrefs.HasKey("RouletteCurrentSectorType"));
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void BuySpinsIsUnpaidAndAFreeSpinComesOnTheTimer() {
+            OpenRoulette(0);
+            Assert.Contains("Buy spins", Screen);
+            Do("tap buyButton", "wait 2");
+            Assert.Equal(0, CoreData.SpinsAvailable);
+            // the last free spin was given a day ago; the spin slot is at midnight
+            TimerPresets.SpinsTimes = new System.Collections.Generic.List<DateTime> { new DateTime(2000, 1, 1) };
+            PlayerPrefs.SetString("PrevFreeSpinTime", SpinTime.PrevFreeSpinTime.Value.AddDays(-1).Ticks.ToString());
+            Find<MiniGames>().newSpinByTime();
+            Assert.Equal(1, CoreData.SpinsAvailable);
+            Assert.Empty(Errors);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using RC;
+using RC.DataItem;
+using Xunit;
+
+namespace Tests {
+    public class TrophyTests : MenuTest {
+        // Job 9: the list and its states, a task-completed notice, a trophy's tasks, claiming its outfits.
+        [Fact]
+        public void ListNoticeAndClaim() {
+            StartMenu();
+            Do("key Escape", "tap Trophies", "wait 1");
+            Assert.Equal(3, Count(Screen, "[MainMesh] Progress: 0/"));
+            var moon = CoreData.GameModes.Moon.ChallengeData;
+            for (int i = 0; i < 10; i++) moon.SetStatusOfLevel(i, ChallengeData.ChallengeStatus.COMPLETED);
+            Do("wait 1");
+            Assert.Equal("TrophyTskNotification", Top);
+            Assert.Contains("[completedText] Task completed", Screen);
+            CloseSplashes();
+            Do("tap Dino", "wait 1");
+            Assert.Equal("SplashTrophies", Top);
+            Assert.Contains("[taskText] Complete challenge tier 1", Screen);
+            var dino = CoreDataShop.AllTrophies[559];
+            foreach (var t in dino.TaskList) CoreDataShop.AllTrophyTask[t].State = BaseTrophyTask.TrophyTaskState.COMPLETE;
+            dino.CheckState();
+            CloseSplashes();
+            Do("key Escape", "wait 1", "tap Trophies", "wait 1", "tap claimBtn", "wait 2");
+            Assert.Equal(TrophyData.TrophyState.EMPTY, dino.State);
+            Assert.Contains(717, CoreDataShop.ListPurchasedEquipmentId);
+            Assert.Contains(733, CoreDataShop.ListPurchasedEquipmentId);
+            Assert.Empty(Errors);
+        }
+    }
+}
