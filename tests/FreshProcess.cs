@@ -33,11 +33,17 @@ namespace Tests {
             CoreData.CarConstructor.PreloadedRoverZoneIsClear = true;
             GlobalTimeCounter.ClearAllAlarms();
             CoreData.gameState = CoreData.GameState.mainMenu;
+            // the mode a race left (tournament, daily: not savable) and the daily level count read from the scene table
+            Set(typeof(CoreData), "gameModeCache", CoreData.GameModes.None);
+            Set(typeof(GameModeDaily), "countOfLevels", -1);
             CoreDataConfigManager.ConfigWasLoaded = false;
-            typeof(CoreDataConfigManager).GetField("currentSessionCounter", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, 0);
+            Set(typeof(CoreDataConfigManager), "currentSessionCounter", 0);
             foreach (FieldInfo f in typeof(CoreData.MainData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 if (f.FieldType == typeof(int) && f.Name.EndsWith("Cache")) f.SetValue(null, 0);
+        }
+
+        static void Set(Type type, string field, object value) {
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
         }
 
         // frames until done() holds (server answers take wall-clock time)

@@ -80,7 +80,7 @@ namespace StandIn
 
         static string FindConfig()
         {
-            foreach (string start in new[] { AppDomain.CurrentDomain.BaseDirectory, Directory.GetCurrentDirectory() })
+            foreach (string start in new[] { UnityEngine.EngineHost.ExeFolder, Directory.GetCurrentDirectory() })
             {
                 for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {

@@ -38,11 +38,15 @@ namespace UnityEngine
         {
             get
             {
-                var path = persistentDataPath ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PersistentData");
+                var path = persistentDataPath ?? Path.Combine(ExeFolder, "PersistentData");
                 Directory.CreateDirectory(path);
                 return path;
             }
         }
+
+        // The folder of the start program or of the tests (the domain's base folder is the test runner's own when
+        // it runs the tests without a domain of their own).
+        internal static string ExeFolder { get { return Path.GetDirectoryName(typeof(EngineHost).Assembly.Location); } }
 
         public static string ResourcesRoot
         {
@@ -50,7 +54,7 @@ namespace UnityEngine
             {
                 if (resourcesRoot == null)
                 {
-                    for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+                    for (var d = new DirectoryInfo(ExeFolder); d != null; d = d.Parent)
                         if (Directory.Exists(Path.Combine(d.FullName, "Resources"))) { resourcesRoot = Path.Combine(d.FullName, "Resources"); break; }
                 }
                 return resourcesRoot;
@@ -142,6 +146,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            WWW.AwaitInFlight();   // a request sent in the last frame reaches the server before the next test starts
             suspend = 0; assetMode = 0;
             // OnDisable/OnDestroy handlers may make new objects: a few passes, then the rest go without messages.
             for (int pass = 0; pass < 3; pass++)

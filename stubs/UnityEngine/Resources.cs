@@ -148,7 +148,7 @@ namespace UnityEngine
             if (t == null && !assembliesLoaded)
             {
                 assembliesLoaded = true;
-                foreach (var dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+                foreach (var dll in Directory.GetFiles(EngineHost.ExeFolder, "*.dll"))
                     try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
                 return FindTypeUnlocked(name);
             }
