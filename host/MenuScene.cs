@@ -88,6 +88,7 @@ namespace Host {
             // Halloween event
             var halloween = pages.HalloweenEvent.gameObject.AddComponent<HalloweenEventMenu>();
             Set(halloween, "page", pages.HalloweenEvent);
+            ((GameObject)Get(halloween, "giftBtn")).AddComponent<HalloweenGiftBtn>();   // the candy chest
             var board = pages.HalloweenLeaderboard.gameObject.AddComponent<HalloweenLeaderboard>();
             Set(board, "page", pages.HalloweenLeaderboard);
 

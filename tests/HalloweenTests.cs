@@ -36,6 +36,24 @@ namespace Tests {
         }
     
 
+        // Job 12, the candy chest: 150 candy per item already claimed opens the next; claiming grants the outfit item,
+        // keeps the candy (a running total) and locks the chest at the next step's price.
+        [Fact]
+        public void CandyChestGrantsItsItem() {
+            Environment.SetEnvironmentVariable("GAME_CLOCK", "2016-10-26T12:00:00");
+            HalloweenGiftBtn.equipmentId = -1;   // (a static read once a process)
+            StartMenu(() => { UnityEngine.PlayerPrefs.SetInt("Halloween2016EquipmentId", 431); UnityEngine.PlayerPrefs.SetInt("Halloween2016EquipmentIndex", 1); });
+            CurrencyManager.SetMoney(200, CurrencyType.CANDY);
+            Do("tap btn_open", "wait 1", "tap giftBtn/uiItem", "wait 1");
+            Assert.Equal("HalloweenGift", Top);
+            Do("tap okBtn", "wait 1");
+            Assert.Contains(431, CoreDataShop.ListPurchasedEquipmentId);
+            Assert.Equal(200, CurrencyManager.GetCurrency(CurrencyType.CANDY).GetBalance());
+            Assert.Contains("200/300", Screen);
+            Assert.Null(Top);
+            Assert.Empty(Errors);
+        }
+
         // Job 12, after the event: a player who played it (gift tries saved) and placed in the top 5 gets both gifts.
         [Fact]
         public void GiftsWhenTheEventEnds() {

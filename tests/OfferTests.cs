@@ -34,5 +34,22 @@ namespace Tests {
             Assert.Equal(0, GamePartData.GetCountOfPart(CoreDataShop.PartType.wheel_carbon));
             Assert.Empty(Errors);
         }
+
+        // Job 15, remove ads (no opener in the code: opened as a splash of the controller): its store price; buying
+        // answers unpaid, grants nothing, and the store's answer closes the offer.
+        [Fact]
+        public void RemoveAdsOfferUnpaid() {
+            StartMenu();
+            CloseSplashes();
+            int coins = Coins;
+            SplashController.Instance.stopADSOffer.OpenSplash();
+            Do("wait 1");
+            Assert.Equal("StopADSOffer", Top);
+            Assert.Contains("[btnText] $", Screen);
+            Do("tap btnBuy", "wait 1");
+            Assert.Equal(coins, Coins);
+            Assert.Null(Top);
+            Assert.Empty(Errors);
+        }
     }
 }
