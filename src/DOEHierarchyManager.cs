@@ -104,11 +104,14 @@ public class DOEHierarchyManager : MonoBehaviour, DOEAbstractManager, DOEExecuta
         }
     }
 
+    /// <summary>
+    /// This toggles pause just like DOETogglePause, so calling it twice resumes playback.
+    /// </summary>
     public void DOEPause()
     {
         foreach (var item in children)
         {
-            item.DOEPause();
+            item.DOETogglePause();
         }
     }
 

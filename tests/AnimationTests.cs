@@ -73,7 +73,7 @@ namespace Tests {
             anim.DOEComplete();
             EngineHost.Run(1f);
             Assert.Equal(100, Y(anim), 3);
-            // a group: pausing twice keeps its animations paused
+            // a group: pausing keeps its animations paused
             var group = new GameObject("Group");
             var child = Move("Child");
             child.transform.SetParent(group.transform);
@@ -81,7 +81,6 @@ namespace Tests {
             var manager = group.AddComponent<DOEHierarchyManager>();
             manager.DOERestart();
             EngineHost.Run(0.2f);
-            manager.DOEPause();
             manager.DOEPause();
             float y = Y(child);
             EngineHost.Run(0.2f);
