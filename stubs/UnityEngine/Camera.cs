@@ -67,12 +67,6 @@ namespace UnityEngine
 
         float PixelsPerUnit { get { return pixelHeight / (2f * orthographicSize); } }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var c = transform.position;
-            return new Vector3((p.x - c.x) * PixelsPerUnit + pixelWidth / 2f, (p.y - c.y) * PixelsPerUnit + pixelHeight / 2f, p.z - c.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             var c = transform.position;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEvent (UnityEngine.Events): the persistent calls a scene or prefab would hold, a list of
-// (target object, method name, optional argument) invoked by reflection, then the listeners added at run time.
+// (target object, method name, optional argument) invoked by reflection.
 // The host and prefab loader add persistent calls with the stand-in call AddPersistentCall.
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
 
     [Serializable]
     public class PersistentCall
@@ -21,7 +20,6 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
-        readonly List<UnityAction> listeners = new List<UnityAction>();
 
         // Stand-in only: what the Inspector would serialize.
         public void AddPersistentCall(Object target, string methodName, object argument = null)
@@ -33,9 +31,6 @@ namespace UnityEngine.Events
         public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
         public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
 
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         public void Invoke()
         {
             foreach (var call in persistentCalls.ToArray())
@@ -46,7 +41,6 @@ namespace UnityEngine.Events
                 try { m.Invoke(call.target, m.GetParameters().Length == 0 ? null : new[] { call.argument }); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
-            foreach (var l in listeners.ToArray()) l();
         }
 
         static MethodInfo Find(Type type, string name, bool withArgument)

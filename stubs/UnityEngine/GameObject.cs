@@ -168,10 +168,5 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in EngineHost.AllObjects) if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
     }
 }

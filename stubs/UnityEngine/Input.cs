@@ -47,10 +47,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return At(key, 0); }
         public static bool GetKeyUp(KeyCode key) { return At(key, 1); }
 
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-        public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
     }
 }

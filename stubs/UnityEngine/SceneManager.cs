@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; private set; }
         public int buildIndex { get; private set; }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager

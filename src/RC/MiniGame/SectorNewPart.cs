@@ -11,9 +11,9 @@ namespace RC.MiniGame
     {
         public override string Name { get { return "NewPart"; } }
 
-        private CoreDataShop.PartType prize = CoreDataShop.PartType.None;
+        protected CoreDataShop.PartType prize = CoreDataShop.PartType.None;
 
-        private static List<CoreDataShop.PartType> candidates()
+        protected virtual List<CoreDataShop.PartType> candidates()
         {
             List<CoreDataShop.PartType> parts = new List<CoreDataShop.PartType>();
             foreach (KeyValuePair<CoreDataShop.PartType, DataItem.PartData> part in CoreDataShop.AllParts)

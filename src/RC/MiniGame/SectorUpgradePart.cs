@@ -6,13 +6,11 @@ namespace RC.MiniGame
     /// <summary>
     /// Part upgrade: one level more for an owned, upgradable part below the maximum level, chosen at random.
     /// </summary>
-    public class SectorUpgradePart : RouletteSector
+    public class SectorUpgradePart : SectorNewPart
     {
         public override string Name { get { return "UpgradePart"; } }
 
-        private CoreDataShop.PartType prize = CoreDataShop.PartType.None;
-
-        private static List<CoreDataShop.PartType> candidates()
+        protected override List<CoreDataShop.PartType> candidates()
         {
             List<CoreDataShop.PartType> parts = new List<CoreDataShop.PartType>();
             foreach (KeyValuePair<CoreDataShop.PartType, int> owned in GamePartData.UserParts)
@@ -26,25 +24,11 @@ namespace RC.MiniGame
             return parts;
         }
 
-        protected override bool HasPrize(int index)
-        {
-            return candidates().Count > 0;
-        }
-
-        public override void Load(int index)
-        {
-            base.Load(index);
-            List<CoreDataShop.PartType> parts = candidates();
-            prize = parts.Count > 0 ? parts[UnityEngine.Random.Range(0, parts.Count)] : CoreDataShop.PartType.None;
-        }
-
         public override void UpdateViewOfSplash()
         {
+            base.UpdateViewOfSplash();
             if (prize == CoreDataShop.PartType.None)
                 return;
-            Splash.planePartContainer.SetActive(true);
-            Splash.partIcon.SetSprite(CoreDataShop.AllParts[prize].IconForMenuID);
-            Splash.titleText.setText(TextPresets.Get(CoreDataShop.AllParts[prize].LocalizationCodeName));
             Splash.upgradeText.gameObject.SetActive(true);
             Splash.upgradeText.text = TextPresets.Get(TextPresets.UPGRADE) + ": " + (GamePartData.GetPartLevel(prize) + 1) + "/" + GamePartData.MaxLvlUpdate;
             Splash.upgradeText.Commit();
