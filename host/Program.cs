@@ -29,10 +29,11 @@ namespace Host {
             return 0;
         }
 
-        // Starts the server stand-in, points the game's hosts at it, sets the save and Resources folders, loads scene 0.
+        // Starts the server stand-in, points the game's hosts and time server at it, sets the save and Resources folders, loads scene 0.
         public static StandIn.GameServer Start() {
             var server = StandIn.GameServer.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+            Environment.SetEnvironmentVariable("GAME_TIME_SERVER", server.TimeServer);
             if (EngineHost.PersistentDataPath == null)
                 EngineHost.PersistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".rover-game");
             Directory.CreateDirectory(EngineHost.PersistentDataPath);

@@ -37,6 +37,8 @@ namespace Tests {
             Set(typeof(CoreData), "gameModeCache", CoreData.GameModes.None);
             Set(typeof(GameModeDaily), "countOfLevels", -1);
             CoreDataConfigManager.ConfigWasLoaded = false;
+            Set(typeof(NTP), "offset", null);   // no network time yet
+            Set(typeof(NetworkTime), "request", null);
             Set(typeof(CoreDataConfigManager), "currentSessionCounter", 0);
             foreach (FieldInfo f in typeof(CoreData.MainData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 if (f.FieldType == typeof(int) && f.Name.EndsWith("Cache")) f.SetValue(null, 0);

@@ -24,8 +24,13 @@ namespace Tests {
             FreshProcess.Forget();
             typeof(AWSSDK.AWSKinesisFirehose.AwsKinesisFirehose).GetField("PERSISTENT_DATA_PATH", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, folder);
             if (server == null) {
+                // the server's data file of this test run
+                string data = Path.Combine(Path.GetTempPath(), "gametest-server-" + Guid.NewGuid().ToString("N") + ".json");
+                Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(data);
                 server = StandIn.GameServer.Start();
                 Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+                Environment.SetEnvironmentVariable("GAME_TIME_SERVER", server.TimeServer);
             }
             Application.logMessageReceived += Collect;
         }
@@ -43,6 +48,8 @@ namespace Tests {
         protected void StartGame(float seconds) {
             Host.Scenes.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            // frames at a device's pace until the time server answered (on a network it does while the game loads)
+            FreshProcess.RunUntil(() => RC.NTP.IsOk, 1);
             EngineHost.Run(seconds);
         }
 

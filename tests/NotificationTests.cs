@@ -31,6 +31,33 @@ namespace Tests {
             Assert.Subset(NotificationManager.GetAllReceivedNotifiactionID().ToHashSet(), new[] { "MoonAttempts", "SpinsRemains", "DailyChallengeTimer" }.ToHashSet());
         }
 
+        // Network time is asked at start and when the game comes back; until an answer comes the spin reminder waits
+        // for it (DateChanged), then the time server's clock is used.
+        [Fact]
+        public void NetworkTimeIsAskedAndUsedWhenItComes() {
+            string timeServer = Environment.GetEnvironmentVariable("GAME_TIME_SERVER");
+            using (var silent = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0))) {
+                try {
+                    Environment.SetEnvironmentVariable("GAME_TIME_SERVER", silent.Client.LocalEndPoint.ToString());
+                    Environment.SetEnvironmentVariable("GAME_CLOCK", "2016-10-26T12:00:00");
+                    StartGame(1);
+                    CoreData.SpinsAvailable = 0;
+                    SpinTime.SaveSpinTime();
+                    UnityEngine.EngineHost.Pause(true);
+                    Assert.False(NTP.IsOk);
+                    Assert.Null(Scheduled("SpinsRemains"));
+                    Environment.SetEnvironmentVariable("GAME_TIME_SERVER", timeServer);
+                    UnityEngine.EngineHost.Pause(false);
+                    Assert.True(FreshProcess.RunUntil(() => NTP.IsOk));
+                    Assert.InRange(NTP.Instance.DateNow, new DateTime(2016, 10, 26, 12, 0, 0), new DateTime(2016, 10, 26, 12, 1, 0));
+                    Assert.NotNull(Scheduled("SpinsRemains"));
+                } finally {
+                    Environment.SetEnvironmentVariable("GAME_TIME_SERVER", timeServer);
+                    Environment.SetEnvironmentVariable("GAME_CLOCK", null);
+                }
+            }
+        }
+
         [Fact]
         public void ASenderHasOneNotificationAndOnlyKnownOnesAreCancelled() {
             StartGame(1);

@@ -24,17 +24,29 @@ namespace Tests {
         static int Coins { get { return CurrencyManager.GetCurrency(CurrencyType.COINS).Balance; } }
 
         [Fact]
-        public void ProfileIsCheckedUploadedAndMerged() {
+        public void ProfileIsUploadedAndMergedOnASecondDevice() {
             CurrencyManager.SetMoney(900, CurrencyType.COINS);
             StartGame(1);
             // profile_check answers "sync": the profile is uploaded and the server's sync id kept
             Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
-            // another device synced since (stale id here) and this one spent coins: merge keeps the larger count
-            CoreDataSync.service_lastSyncID = 0;
-            CurrencyManager.SetMoney(200, CurrencyType.COINS);
-            SyncManager.StartForceSync();
-            Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
-            Assert.Equal(900, Coins);
+            // a second device (save folder) where the player has 200 coins meets a new start of the server (its data
+            // file read back): profile_check answers "merge", and the merge keeps the larger count
+            string url = Environment.GetEnvironmentVariable("GAME_SERVER");
+            var again = StandIn.GameServer.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER", again.Url);
+            try {
+                FreshProcess.Restart();
+                EngineHost.PersistentDataPath = System.IO.Path.Combine(EngineHost.PersistentDataPath, "second-device");
+                PlayerPrefs.SetInt("splashTutorial_2", 1);
+                PlayerPrefs.SetInt("totalCountOfRace", 1);
+                CurrencyManager.SetMoney(200, CurrencyType.COINS);
+                StartGame(1);
+                Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
+                Assert.Equal(900, Coins);
+            } finally {
+                again.Stop();
+                Environment.SetEnvironmentVariable("GAME_SERVER", url);
+            }
         }
 
         [Fact]

@@ -1,19 +1,18 @@
 using System;
-using System.Diagnostics;
-using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
 
 namespace RC
 {
-    // Network time (UTC). The source is the machine's clock; if the environment variable
-    // GAME_CLOCK holds an ISO date-time, the clock starts at that instant when the setting is
-    // first seen (read at each use, so a changed setting restarts it) and runs on from there.
-    // The source always answers, so IsOk is always true.
+    // Network time (UTC), asked from a time server with a plain SNTP request over UDP (see NetworkTime). The server
+    // is the environment variable GAME_TIME_SERVER ("host:port"), by default pool.ntp.org:123. Until an answer came
+    // IsOk is false and the time is the device clock; then it is the device clock shifted by the answer's offset.
     public class NTP
     {
+        private const string DEFAULT_SERVER = "pool.ntp.org:123";
         private static readonly NTP instance = new NTP();
-        private static string clockSetting;
-        private static DateTime? clockStart;
-        private static Stopwatch sinceStart = Stopwatch.StartNew();
+        private static TimeSpan? offset;
 
         public event Action<DateTime> DateChanged;
 
@@ -28,22 +27,12 @@ namespace RC
 
         public static bool IsOk
         {
-            get { return true; }
+            get { return offset.HasValue; }
         }
 
         public DateTime DateNow
         {
-            get
-            {
-                string setting = Environment.GetEnvironmentVariable("GAME_CLOCK");
-                if (setting != clockSetting)
-                {
-                    clockSetting = setting;
-                    clockStart = readClockSetting(setting);
-                    sinceStart = Stopwatch.StartNew();
-                }
-                return clockStart.HasValue ? clockStart.Value + sinceStart.Elapsed : DateTime.UtcNow;
-            }
+            get { return offset.HasValue ? DateTime.UtcNow + offset.Value : DateTime.UtcNow; }
         }
 
         public DateTime Date
@@ -51,23 +40,48 @@ namespace RC
             get { return DateNow; }
         }
 
-        // Called by NetworkTime when the time was (re)received.
-        internal void TimeReceived()
+        // Called by NetworkTime on the main thread when an answer came.
+        internal void TimeReceived(TimeSpan newOffset)
         {
+            offset = newOffset;
             if (DateChanged != null)
             {
                 DateChanged(Date);
             }
         }
 
-        private static DateTime? readClockSetting(string setting)
+        // One SNTP request (RFC 4330, run on a worker thread): the offset is the server's transmit timestamp minus
+        // the device clock when the answer came.
+        internal static ThreadOperationWithRetry<TimeSpan>.OperationResult Ask()
         {
-            if (string.IsNullOrEmpty(setting))
+            var result = new ThreadOperationWithRetry<TimeSpan>.OperationResult();
+            string[] server = (Environment.GetEnvironmentVariable("GAME_TIME_SERVER") ?? DEFAULT_SERVER).Split(':');
+            try
             {
-                return null;
+                using (var udp = new UdpClient(server[0], int.Parse(server[1])))
+                {
+                    udp.Client.ReceiveTimeout = 3000;
+                    var request = new byte[48];
+                    request[0] = 0x1B; // no leap warning, version 3, mode 3 (client)
+                    udp.Send(request, request.Length);
+                    IPEndPoint from = null;
+                    byte[] answer = udp.Receive(ref from);
+                    DateTime received = DateTime.UtcNow;
+                    ulong stamp = 0;
+                    for (int i = 40; i < 48; i++)
+                    {
+                        stamp = stamp << 8 | answer[i];
+                    }
+                    long ticks = (long)(stamp >> 32) * TimeSpan.TicksPerSecond + (long)(((stamp & 0xFFFFFFFF) * TimeSpan.TicksPerSecond) >> 32);
+                    result.Result = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ticks) - received;
+                    result.IsSuccess = true;
+                }
             }
-            return DateTime.Parse(setting, CultureInfo.InvariantCulture,
-                DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+            catch (SocketException e)
+            {
+                Debug.Log("NTP, " + e.Message);
+            }
+            return result;
         }
     }
 }

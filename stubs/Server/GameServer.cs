@@ -1,9 +1,14 @@
 // Stand-in for the game's servers (profile sync, tournament, Halloween leaderboard, jackpot/bigfoot events, ticker,
-// coupons, remote config): one small HTTP server on 127.0.0.1 that routes by path only, keeps profiles and results in
-// memory and answers the fields the code reads. The remote config is stubs/Server/remote_config.txt, served
-// XOR-encoded with the code's key (the download decodes it with RC.Crypt.CryptUtils.DecryptString).
+// coupons, remote config) and the time server: one small HTTP server on 127.0.0.1 that routes by path only and answers
+// the fields the code reads, and an SNTP responder on UDP (TimeServer). Profiles and results are kept in a file that
+// every start shares, GAME_SERVER_DATA (default ~/.rover-game-server.json), read at start and written on each change.
+// Its clock (the tournament day, the time answered) is the machine's, or starts at the ISO date-time in GAME_CLOCK
+// when the setting is first seen (read at each use, so a changed setting restarts it) and runs on from there. The
+// remote config is stubs/Server/remote_config.txt, served XOR-encoded with the code's key (the download decodes it
+// with RC.Crypt.CryptUtils.DecryptString).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -16,6 +21,7 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIn
 {
+    [JsonObject(MemberSerialization.OptIn)]
     public sealed class GameServer
     {
         const ulong ConfigXorKey = 0xDEADBEEFL;
@@ -34,18 +40,24 @@ namespace StandIn
         }
 
         readonly HttpListener listener = new HttpListener();
+        readonly UdpClient timeListener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         readonly object gate = new object();
-        readonly Dictionary<string, JObject> profiles = new Dictionary<string, JObject>();
-        readonly Dictionary<int, Dictionary<string, Entry>> tournaments = new Dictionary<int, Dictionary<string, Entry>>();
-        readonly Dictionary<string, Entry> halloween = new Dictionary<string, Entry>();
-        readonly List<string> events = new List<string>();
-        readonly DateTime clockStart;
-        readonly DateTime startedAt = DateTime.UtcNow;
+        [JsonProperty] readonly Dictionary<string, JObject> profiles = new Dictionary<string, JObject>();
+        [JsonProperty] readonly Dictionary<int, Dictionary<string, Entry>> tournaments = new Dictionary<int, Dictionary<string, Entry>>();
+        [JsonProperty] readonly Dictionary<string, Entry> halloween = new Dictionary<string, Entry>();
+        [JsonProperty] readonly List<string> events = new List<string>();
+        string clockSetting;
+        DateTime? clockStart;
+        Stopwatch sinceClockStart;
         readonly string configPath;
-        ulong nextSyncId = 1;
-        long order;
+        readonly string dataPath;
+        [JsonProperty] ulong nextSyncId = 1;
+        [JsonProperty] long order;
 
         public string Url { get; private set; }
+
+        // host:port of the SNTP responder
+        public string TimeServer { get; private set; }
 
         GameServer(int port)
         {
@@ -58,11 +70,11 @@ namespace StandIn
             }
             Url = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(Url + "/");
-            string clock = Environment.GetEnvironmentVariable("GAME_CLOCK");
-            DateTime parsed;
-            clockStart = !string.IsNullOrEmpty(clock) && DateTime.TryParse(clock, CultureInfo.InvariantCulture,
-                DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out parsed) ? parsed : startedAt;
+            TimeServer = "127.0.0.1:" + ((IPEndPoint)timeListener.Client.LocalEndPoint).Port;
             configPath = FindConfig();
+            dataPath = Environment.GetEnvironmentVariable("GAME_SERVER_DATA")
+                ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".rover-game-server.json");
+            if (File.Exists(dataPath)) JsonConvert.PopulateObject(File.ReadAllText(dataPath), this);
         }
 
         public static GameServer Start(int port = 0)
@@ -70,12 +82,19 @@ namespace StandIn
             var server = new GameServer(port);
             server.listener.Start();
             new Thread(server.Loop) { IsBackground = true, Name = "GameServer" }.Start();
+            new Thread(server.TimeLoop) { IsBackground = true, Name = "TimeServer" }.Start();
             return server;
         }
 
         public void Stop()
         {
             try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
+            timeListener.Close();
+        }
+
+        void Save()
+        {
+            File.WriteAllText(dataPath, JsonConvert.SerializeObject(this));
         }
 
         static string FindConfig()
@@ -99,6 +118,31 @@ namespace StandIn
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
                 ThreadPool.QueueUserWorkItem(_ => Handle(context));
+            }
+        }
+
+        // SNTP (RFC 4330): a 48-byte request; the answer is a server packet (version 3, mode 4, stratum 1) whose
+        // originate timestamp is the request's transmit one and whose receive and transmit timestamps are the clock's.
+        void TimeLoop()
+        {
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            while (true)
+            {
+                byte[] request;
+                try { request = timeListener.Receive(ref from); }
+                catch (Exception) { return; }
+                if (request.Length < 48) continue;
+                var answer = new byte[48];
+                answer[0] = 0x1C;
+                answer[1] = 1;
+                Array.Copy(request, 40, answer, 24, 8);
+                DateTime now;
+                lock (gate) now = Now();
+                ulong ticks = (ulong)(now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks;
+                ulong stamp = (ticks / TimeSpan.TicksPerSecond << 32) | ((ticks % TimeSpan.TicksPerSecond << 32) / TimeSpan.TicksPerSecond);
+                for (int i = 0; i < 8; i++) answer[32 + i] = answer[40 + i] = (byte)(stamp >> (56 - 8 * i));
+                try { timeListener.Send(answer, answer.Length, from); }
+                catch (Exception) { return; }
             }
         }
 
@@ -196,6 +240,7 @@ namespace StandIn
             profile["service_lastSyncId"] = nextSyncId++;
             profile["service_lastSyncData"] = data;
             profiles[user] = profile;
+            Save();
             return data;
         }
 
@@ -308,6 +353,7 @@ namespace StandIn
                 e.Rover = Get(f, "rover");
             }
             e.Name = Get(f, "name");
+            Save();
             return e;
         }
 
@@ -342,6 +388,7 @@ namespace StandIn
         string Event(string name, Dictionary<string, string> f)
         {
             events.Add(name + ":" + Get(f, "user_id"));
+            Save();
             return new JObject { { "status", "ok" }, { "count", events.Count(e => e.StartsWith(name + ":")) } }.ToString(Formatting.None);
         }
 
@@ -375,7 +422,18 @@ namespace StandIn
             return result;
         }
 
-        DateTime Now() { return clockStart + (DateTime.UtcNow - startedAt); }
+        DateTime Now()
+        {
+            string setting = Environment.GetEnvironmentVariable("GAME_CLOCK");
+            if (setting != clockSetting || sinceClockStart == null)
+            {
+                clockSetting = setting;
+                clockStart = string.IsNullOrEmpty(setting) ? (DateTime?)null : DateTime.Parse(setting, CultureInfo.InvariantCulture,
+                    DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
+                sinceClockStart = Stopwatch.StartNew();
+            }
+            return clockStart.HasValue ? clockStart.Value + sinceClockStart.Elapsed : DateTime.UtcNow;
+        }
 
         static int Seed(DateTime day) { return day.Year * 10000 + day.Month * 100 + day.Day; }
 
