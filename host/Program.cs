@@ -21,7 +21,7 @@ namespace Host {
                     if (lines.IsCompleted) { EngineHost.Quit(); break; }
                     if (lines.TryTake(out line, 16)) {
                         if (!Command(line)) break;
-                    } else {
+                    } else if (!background) {
                         EngineHost.Frame();
                     }
                 }
@@ -41,6 +41,8 @@ namespace Host {
             EngineHost.Frame();
             return server;
         }
+
+        static bool background;   // in the background the player loop runs no frames
 
         // Runs one typed command; false when the game quits.
         public static bool Command(string line) {
@@ -68,19 +70,61 @@ namespace Host {
                     EngineHost.Frame();
                     break;
                 }
+                case "drag": {
+                    // presses on FROM's UI item, moves the pointer over frames to TO (an object, or the point X Y) and lets go there
+                    var item = FindActive(a[1]);
+                    var ui = item == null ? null : item.GetComponent<tk2dUIItem>();
+                    var to = a.Length == 3 ? FindActive(a[2]) : null;
+                    if (ui == null) Console.WriteLine("no active UI item " + a[1]);
+                    else if (a.Length == 3 && to == null) Console.WriteLine("no active object " + a[2]);
+                    else {
+                        Vector3 from = item.transform.position;
+                        Vector3 end = to != null ? to.transform.position : new Vector3(float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture), 0f);
+                        Input.mousePosition = Camera.main.WorldToScreenPoint(from);
+                        Input.SimulateMouseButton(true); ui.SimulateDown();
+                        EngineHost.Frame();
+                        for (int i = 1; i <= 10; i++) { Input.mousePosition = Camera.main.WorldToScreenPoint(Vector3.Lerp(from, end, i / 10f)); EngineHost.Frame(); }
+                        Input.SimulateMouseButton(false); ui.SimulateUp(false);
+                        EngineHost.Frame();
+                    }
+                    break;
+                }
+                case "hold": {
+                    var name = string.Join(" ", a.Skip(1).Take(a.Length - 2));
+                    var item = FindActive(name);
+                    var ui = item == null ? null : item.GetComponent<tk2dUIItem>();
+                    if (ui == null) Console.WriteLine("no active UI item " + name);
+                    else { ui.SimulateDown(); EngineHost.Run(float.Parse(a[a.Length - 1], CultureInfo.InvariantCulture)); ui.SimulateUp(true); EngineHost.Frame(); }
+                    break;
+                }
+                case "background": background = true; EngineHost.Pause(true); break;
+                case "foreground": background = false; EngineHost.Pause(false); EngineHost.Frame(); break;
                 case "screen": Console.WriteLine(Screen()); break;
                 case "quit": EngineHost.Quit(); return false;
-                default: Console.WriteLine("commands: tap NAME | key NAME | wait SECONDS | move NAME X Y | screen | quit"); break;
+                default: Console.WriteLine("commands: tap NAME[#N] | key NAME | wait SECONDS | move NAME X Y | drag NAME NAME | drag NAME X Y | hold NAME SECONDS | background | foreground | screen | quit"); break;
             }
             return true;
         }
 
+        // The active object with that name or path; NAME#N is the N-th of several.
         static GameObject FindActive(string name) {
-            var go = EngineHost.Find(name);
-            if (go != null) return go;
-            // a name shared by several objects: the one that holds a UI item first; a line break in a name is typed as a space
-            var all = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy && o.name.Replace('\n', ' ') == name).ToList();
-            return all.FirstOrDefault(o => o.GetComponent<tk2dUIItem>() != null) ?? all.FirstOrDefault();
+            int n, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash); else n = 1;
+            var parts = name.TrimStart('/').Split('/');
+            var all = EngineHost.AllObjects.Where(o => o.activeInHierarchy && IsAt(o.transform, parts, name.StartsWith("/"))).ToList();
+            if (all.Count == 0) {
+                // a name shared by several objects: the ones that hold a UI item first; a line break in a name is typed as a space
+                all = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy && o.name.Replace('\n', ' ') == name)
+                    .OrderBy(o => o.GetComponent<tk2dUIItem>() == null).ToList();
+            }
+            return all.ElementAtOrDefault(n - 1);
+        }
+
+        // the object's name and its parents' names end with the parts of the path (from the root when rooted)
+        static bool IsAt(Transform t, string[] parts, bool rooted) {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.gameObject.name != parts[i]) return false;
+            return !rooted || t == null;
         }
 
         // The open splashes, the current menu page and the text of every active text mesh.

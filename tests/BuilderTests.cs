@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using RC;
 using RC.DataItem;
 using RC.UI;
@@ -11,7 +10,6 @@ namespace Tests {
     // Job 17: the rover builder: place, turn and take off parts on the 5x10 grid, clear it, the mass bar,
     // the saved grid built as the rover, garage slots.
     public class BuilderTests : RaceTest {
-        BuildAreaUIView view;
         RoverDataModel model;
 
         void OpenBuilder() {
@@ -19,22 +17,11 @@ namespace Tests {
             CloseTutorials();
             Command("tap BtnPause"); Command("tap btnRestart"); Command("wait 2");
             CloseTutorials();
-            view = Find<BuildAreaUIView>();
             model = Find<RoverDataModel>();
         }
 
-        // drags a part from its button (or from a cell) and lets it go over cell (i, j) (off the grid when i < 0)
-        void Drop(int i, int j) {
-            var origin = ((Transform)typeof(BuildAreaUIView).GetField("slotsContainer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).position;
-            typeof(BuildAreaUIView).GetMethod("drop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { origin + new Vector3(j * 1.28f, i * 1.28f, 0) });
-            EngineHost.Frame();
-        }
-        void Place(CoreDataShop.PartType type, int i, int j) {
-            var button = EngineHost.Find("BtnPart_" + type).GetComponent<BtnPart>();
-            button.isDown(button);
-            Drop(i, j);
-        }
-        BtnPartSlot Cell(int i, int j) { return EngineHost.Find("BtnPartSlot_" + i + "_" + j).GetComponent<BtnPartSlot>(); }
+        // drags a part from its button onto cell (i, j)
+        static void Place(CoreDataShop.PartType type, int i, int j) { Command("drag BtnPart_" + type + "/uiItemPart BtnPartSlot_" + i + "_" + j); }
 
         [Fact]
         public void PlaceTurnRemoveAndBuildTheRover() {
@@ -46,14 +33,16 @@ namespace Tests {
             Place(CoreDataShop.PartType.box_base, 2, 2);
             Assert.Equal(CoreDataShop.PartType.wheel_base, model.GetPartSlot(0, 4).CurrentPartType);
             Assert.True(mass.CurrentValue > empty);
-            // a tap turns a placed part a quarter turn; a drag off the grid takes it back
-            Cell(2, 2).isClick(Cell(2, 2));
+            // a tap turns a placed part a quarter turn; a drag moves it, and off the grid takes it back
+            Command("tap BtnPartSlot_2_2/uiItemSlot");
             Assert.Equal(90f, model.GetPartSlot(2, 2).GetRotatePosition);
-            Cell(2, 2).isDown(Cell(2, 2));
-            Drop(-3, 0);
+            Command("drag BtnPartSlot_1_3/uiItemSlot BtnPartSlot_1_6");
+            Assert.Equal(CoreDataShop.PartType.battery_base, model.GetPartSlot(1, 6).CurrentPartType);
+            Command("drag BtnPartSlot_2_2/uiItemSlot BtnPart_box_base/uiItemPart");
             Assert.Equal(CoreDataShop.PartType.None, model.GetPartSlot(2, 2).CurrentPartType);
+            Assert.Equal(1, EngineHost.Find("BtnPart_box_base").GetComponent<BtnPart>().countOfParts);
             // the saved grid is what the race builds
-            Assert.Equal(CoreDataShop.PartType.battery_base, CoreData.CarConstructor.ConstructionZone[1, 3].ObjectType);
+            Assert.Equal(CoreDataShop.PartType.battery_base, CoreData.CarConstructor.ConstructionZone[1, 6].ObjectType);
             Command("tap BtnPlay"); Command("wait 1");
             Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
             Assert.Equal(1, RoverImpact.GetCountOfActivePart(CoreDataShop.PartType.wheel_base));

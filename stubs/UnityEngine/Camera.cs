@@ -73,6 +73,12 @@ namespace UnityEngine
             return new Vector3((p.x - pixelWidth / 2f) / PixelsPerUnit + c.x, (p.y - pixelHeight / 2f) / PixelsPerUnit + c.y, p.z + c.z);
         }
 
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3((p.x - c.x) * PixelsPerUnit + pixelWidth / 2f, (p.y - c.y) * PixelsPerUnit + pixelHeight / 2f, p.z - c.z);
+        }
+
         public Ray ScreenPointToRay(Vector3 p)
         {
             var w = ScreenToWorldPoint(new Vector3(p.x, p.y, 0f));

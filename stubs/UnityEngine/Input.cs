@@ -1,6 +1,7 @@
 // Stand-in for Unity's Input (UnityEngine.Input, Touch, TouchPhase, KeyCode): there is no device. The host presses keys
 // with the stand-in call Input.SimulateKey: the key is down (GetKeyDown, GetKey) during the next frame and up (GetKeyUp)
-// in the frame after. No touches; the mouse stays where it is with no button pressed.
+// in the frame after. No touches; the pointer (the mouse, or one finger) is moved and its button pressed and let go by the
+// host (mousePosition, SimulateMouseButton).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,12 +31,23 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, int> pressFrame = new Dictionary<KeyCode, int>();
 
         public static bool multiTouchEnabled = true;
-        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 mousePosition { get; set; }
         public static int touchCount { get { return 0; } }
 
         // Stand-in only: press key k for the next frame.
         public static void SimulateKey(KeyCode k) { pressFrame[k] = Time.frameCount + 1; }
-        internal static void Reset() { pressFrame.Clear(); }
+        internal static void Reset() { pressFrame.Clear(); mouseHeld = false; mouseUpFrame = -1; }
+
+        static bool mouseHeld;
+        static int mouseUpFrame = -1;
+
+        // Stand-in only: the pointer's button goes down (true) or is let go (false); let go, GetMouseButtonUp(0) is true
+        // during the next frame.
+        public static void SimulateMouseButton(bool down)
+        {
+            if (mouseHeld && !down) mouseUpFrame = Time.frameCount + 1;
+            mouseHeld = down;
+        }
 
         static bool At(KeyCode k, int offset)
         {
@@ -47,7 +59,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return At(key, 0); }
         public static bool GetKeyUp(KeyCode key) { return At(key, 1); }
 
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == mouseUpFrame; }
 
     }
 }

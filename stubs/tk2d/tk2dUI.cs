@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUIScrollableArea, tk2dUIMask): a button raises its events when tapped
-// (SimulateTap, used by the host's `tap`); a scrollable area keeps Value/lengths, moves its content and raises OnScroll.
+// (SimulateTap, used by the host's `tap`) or pressed and let go (SimulateDown/SimulateUp: `drag`, `hold`); a scrollable area keeps Value/lengths, moves its content and raises OnScroll.
 using System;
 using UnityEngine;
 
@@ -26,15 +26,29 @@ public class tk2dUIItem : MonoBehaviour
     public void SimulateTap()
     {
         if (!isActiveAndEnabled) return;
+        SimulateDown();
+        SimulateUp(true);
+    }
+
+    // Stand-in API: a finger goes down on the item (OnDown) and stays until SimulateUp lifts it (OnRelease, OnUp, and
+    // OnClick when it is lifted on the item).
+    public void SimulateDown()
+    {
+        if (!isActiveAndEnabled) return;
         var p = transform.position;
         touch = new Touch { fingerId = 9999, position = new Vector2(p.x, p.y), phase = TouchPhase.Began };
         isPressed = true;
         Raise(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
+    }
+
+    public void SimulateUp(bool onItem)
+    {
+        if (!isPressed) return;
         touch.phase = TouchPhase.Ended;
         isPressed = false;
         Raise(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
         Raise(OnUp, OnUpUIItem, SendMessageOnUpMethodName);
-        Raise(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
+        if (onItem) Raise(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
     }
 
     void Raise(Action a, Action<tk2dUIItem> withItem, string method)
