@@ -49,6 +49,10 @@ namespace Tests {
             Assert.Equal(1, RoverImpact.GetCountOfActivePart(CoreDataShop.PartType.battery_base));
             Assert.Equal(0, RoverImpact.GetCountOfActivePart(CoreDataShop.PartType.box_base));
             Assert.True(CoreData.CurrentLevel.energy > 0);
+            // held forward, the wheel's motor spends the battery faster than the idle rover
+            float e0 = CoreData.CurrentLevel.energy; Command("wait 2");
+            float e1 = CoreData.CurrentLevel.energy; Command("hold btnForward 2");
+            Assert.True(e1 - CoreData.CurrentLevel.energy > 2 * (e0 - e1));
             Assert.Empty(Errors);
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUIScrollableArea, tk2dUIMask): a button raises its events when tapped
-// (SimulateTap, used by the host's `tap`) or pressed and let go (SimulateDown/SimulateUp: `drag`, `hold`); a scrollable area keeps Value/lengths, moves its content and raises OnScroll.
+// (SimulateTap, used by the host's `tap`) or pressed and let go (SimulateDown/SimulateUp: `drag`, `hold`); a scrollable
+// area keeps Value/lengths, moves its content and raises OnScroll.
 using System;
 using UnityEngine;
 
@@ -25,7 +26,6 @@ public class tk2dUIItem : MonoBehaviour
     // UIItem variant and SendMessage callback. An item that is disabled or inactive does nothing.
     public void SimulateTap()
     {
-        if (!isActiveAndEnabled) return;
         SimulateDown();
         SimulateUp(true);
     }
