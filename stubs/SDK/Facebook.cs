@@ -16,16 +16,6 @@ namespace Facebook.Unity
             if (onInitComplete != null) onInitComplete();
         }
 
-        public static void ActivateApp()
-        {
-            Debug.Log("FB.ActivateApp");
-        }
-
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
-        {
-            Debug.Log("FB.LogAppEvent " + logEvent + " " + valueToSum + " " + MiniJSON.Json.Serialize(parameters));
-        }
-
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
         {
             Debug.Log("FB.LogPurchase " + logPurchase + " " + currency + " " + MiniJSON.Json.Serialize(parameters));

@@ -28,9 +28,7 @@ namespace UnityEngine
         }
 
         public static string persistentDataPath { get { return EngineHost.DataFolder; } }
-        public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
         public static string productName { get { return "Rover Game"; } }
         public static string bundleIdentifier { get { return "com.standin.rovergame"; } }

@@ -59,8 +59,6 @@ namespace UnityEngine
 
         internal void SetActiveQuiet(bool value) { m_Active = value; }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType, 0, true); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -149,14 +147,6 @@ namespace UnityEngine
             }
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (var child in m_Transform.children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         public static GameObject Find(string name) { return EngineHost.Find(name); }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input (UnityEngine.Input, Touch, TouchPhase, KeyCode): there is no device. The host presses keys
-// with the stand-in call Input.SimulateKey: the key is down (GetKeyDown, GetKey) during the next frame and up (GetKeyUp)
+// with the stand-in call Input.SimulateKey: the key is down (GetKeyDown) during the next frame and up (GetKeyUp)
 // in the frame after. No touches; the mouse stays where it is with no button pressed.
 using System.Collections.Generic;
 
@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled = true;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount { get { return 0; } }
 
         // Stand-in only: press key k for the next frame.
         public static void SimulateKey(KeyCode k) { pressFrame[k] = Time.frameCount + 1; }
@@ -44,7 +43,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return At(key, 0); }
-        public static bool GetKey(KeyCode key) { return At(key, 0); }
         public static bool GetKeyUp(KeyCode key) { return At(key, 1); }
 
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }

@@ -174,12 +174,6 @@ namespace UnityEngine
             foreach (var e in list) if (e.owner == owner && (name == null || e.name == name)) e.cancelled = true;
         }
 
-        internal static bool Has(MonoBehaviour owner, string name)
-        {
-            foreach (var e in list) if (!e.cancelled && e.owner == owner && (name == null || e.name == name)) return true;
-            return false;
-        }
-
         internal static void Run()
         {
             foreach (var e in list.ToArray())

@@ -57,15 +57,12 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; private set; }
-        public string localizedTitle { get; private set; }
-        public string localizedDescription { get; private set; }
         public string isoCurrencyCode { get; private set; }
         public decimal localizedPrice { get; private set; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString, string currencyCode, decimal localizedPrice)
         {
-            localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
-            isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
+            localizedPriceString = priceString; isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
         }
     }
 
@@ -76,7 +73,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; private set; }
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 
         internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
@@ -142,7 +138,7 @@ namespace UnityEngine.Purchasing
         internal static ProductMetadata Price(ProductDefinition d)
         {
             decimal price = d.type == ProductType.Consumable ? 0.99m : d.type == ProductType.NonConsumable ? 2.99m : 4.99m;
-            return new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture), d.id, d.id, "USD", price);
+            return new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture), "USD", price);
         }
 
         public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? m_FixedDelta : m_DeltaTime; } }
         public static float unscaledTime { get { return (float)m_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return m_UnscaledDelta; } }
-        public static float realtimeSinceStartup { get { return (float)m_Realtime; } }
-        public static float fixedTime { get { return (float)m_FixedTime; } }
         public static int frameCount { get { return m_FrameCount; } }
 
         public static float fixedDeltaTime { get { return m_FixedDelta; } set { m_FixedDelta = value; } }
