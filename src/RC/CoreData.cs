@@ -454,7 +454,7 @@ namespace RC
 		public enum PartSide { left, right, top, bottom }
 		//Обозначения режимов игры для превентивного получения ресурсов.
 		public enum GameModeId { None, Normal, Dev, SpecialEvent, Tournament, GTournament, Moon, Dailychallenge }
-		public enum GameModeType { SpecialEvent = GameModeManager.OBJECT_FOR_SPECIAL_EVENT, Challenge = GameModeManager.OBJECT_FOR_DAILY, GTournament = GameModeManager.OBJECT_FOR_GTOURNAMENT }
+		public static class GameModeType { public const int Challenge = GameModeManager.OBJECT_FOR_DAILY; }
 
 		public class GameModes
 		{

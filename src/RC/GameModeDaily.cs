@@ -118,7 +118,7 @@ namespace RC
         public override void ChallengeMissionOnEnable()
         {
 
-            GameMode.Instance.SwitchObjectsTo((int)CoreData.GameModeType.Challenge);
+            GameMode.Instance.SwitchObjectsTo(CoreData.GameModeType.Challenge);
             // The lock collider is sized to one zoomed screen in world units: screen pixels
             // divided by pixels per meter, times the zoom. For example, 1920 px / 100 ppm * 1.5
             // gives 28.8.
