@@ -1,5 +1,9 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using RC;
+using RC.Currency;
+using RC.RoverPart;
 using RC.MiniGame;
 using UnityEngine;
 using Xunit;
@@ -64,6 +68,47 @@ namespace Tests {
             Find<MiniGames>().newSpinByTime();
             Assert.Equal(1, CoreData.SpinsAvailable);
             Assert.Empty(Errors);
+        }
+
+        // the host's wheel: 1 Jackpot, 4 NewPart, 7 UpgradePart, 11 Clothes, 14 Attempts; a sector with nothing to give
+        // weighs 0 in the draw
+        [Fact]
+        public void PartUpgradeOutfitAttemptsAndJackpotSectorsGrantTheirPrizes() {
+            OpenRoulette(5);
+            var lives = CoreData.GameModes.Moon.Data;
+            lives.Attempts = lives.MaxAttempts - 1;
+            Spin(14);
+            Assert.Equal(lives.MaxAttempts, lives.Attempts);
+            Assert.Equal(0f, Sectors.SectorTypes[13].BuildDistribution(13));
+            int levels = GamePartData.CountOfUpgradeParts;
+            Spin(7);
+            Assert.Equal(levels + 1, GamePartData.CountOfUpgradeParts);
+            foreach (var part in GamePartData.PartsLevels.Keys.ToList()) GamePartData.PartsLevels[part] = GamePartData.MaxLvlUpdate;
+            Assert.Equal(0f, Sectors.SectorTypes[6].BuildDistribution(6));
+            int parts = GamePartData.CountOfUserParts;
+            Spin(4);
+            Assert.Equal(parts + 1, GamePartData.CountOfUserParts);
+            foreach (var part in CoreDataShop.AllParts) GamePartData.UserParts[part.Key] = part.Value.Prices.Count;
+            Assert.Equal(0f, Sectors.SectorTypes[3].BuildDistribution(3));
+            var outfits = CoreDataShop.ListPurchasedEquipmentId.ToList();
+            Spin(11);
+            var won = Assert.Single(CoreDataShop.ListPurchasedEquipmentId.Except(outfits));
+            Assert.Equal(CurrencyType.COINS, CoreDataShop.AllEquipComplect[won].CurType);
+            CoreDataShop.ListPurchasedEquipmentId.AddRange(CoreDataShop.AllEquipComplect.Keys);
+            Assert.Equal(0f, Sectors.SectorTypes[10].BuildDistribution(10));
+            int coins = Coins, jackpots = Jackpots();
+            Spin(1);
+            Assert.Equal(coins + Sectors.SectorValues[0], Coins);
+            Assert.Equal(jackpots + 2, Jackpots());   // the game's post between two of ours
+            Assert.Empty(Errors);
+        }
+
+        static void Spin(int n) { Only(n); Do("tap lever", "wait 6", "tap okBtn", "wait 1"); }
+
+        // the server stand-in's count of jackpot posts (this one included)
+        static int Jackpots() {
+            using (var web = new System.Net.WebClient())
+                return int.Parse(Regex.Match(web.UploadString(Environment.GetEnvironmentVariable("GAME_SERVER") + "/android/jackpot", "user_id=test"), "\"count\":(\\d+)").Groups[1].Value);
         }
     }
 }

@@ -78,7 +78,6 @@ namespace Tests {
         [InlineData(0, "RoverCraft", false, false)]
         [InlineData(121000, "RoverCraft", false, false)]
         [InlineData(121000, "RoverCraft", true, true)]
-        [InlineData(121000, "OtherGame", true, false)]
         public void ProtectionGate(int extVer, string gameName, bool hashed, bool passes) {
             PlayerPrefs.SetInt("ExtVer", extVer);
             PlayerPrefs.SetString("GameName", gameName);

@@ -7,7 +7,16 @@ namespace Tests {
         // Job 10: sound and music toggles saved, statistics, language, help, stop ads for a video, leaderboard, achievements.
         [Fact]
         public void TogglesScreensAndStopAds() {
-            StartMenu(() => PlayerPrefs.SetInt("countOfStartingGame", 10));
+            StartMenu(() => {
+                PlayerPrefs.SetInt("countOfStartingGame", 10);
+                // Mars done in 42.5 s and the trophy that gives the view-from-above achievement claimed
+                CoreData.AllLevel[2] = new LevelData(2, true) { WasComplete = true };
+                CoreData.AllLevel[2].RecordTimePoint.Add(42.5);
+                CoreDataSaver.SaveLevelByID(2);
+                PlayerPrefsX.SetStringArray("Trophy_561", new[] { "1=4" });
+                CoreDataProtection.WriteCheckData("Trophy_561", "1=4");
+                Social.Scores.Clear(); Social.Achievements.Clear();
+            });
             Do("key Escape", "tap SettingsButton", "wait 1");
             bool effects = CoreDataOptions.soundEffectActive, music = CoreDataOptions.soundMusicActive;
             Do("tap soundEffectButton", "tap soundMusicButton");
@@ -23,7 +32,11 @@ namespace Tests {
             Assert.Null(Top);
             Do("tap helpButton");
             Assert.Equal("SplashHelp", Top);
-            Do("key Escape", "tap gameCenterButton", "tap achievementsButton", "tap stopAdsButton");
+            // the menu reported the record (in ms) and the achievement that the leaderboard and achievements screens show
+            Do("key Escape", "tap gameCenterButton", "tap achievementsButton");
+            Assert.Equal(42500, Social.Scores["leaderboard_mars"]);
+            Assert.Equal(100, Social.Achievements["achievement_viewfromabove"]);
+            Do("tap stopAdsButton");
             Assert.Equal("SplashADSMessage", Top);
             Do("tap btnWatchVideo", "wait 2");
             Assert.Null(Top);

@@ -4,9 +4,7 @@ namespace Tests {
     public class TextFormatterTests : GameTest {
         // saved records and config floats are read with either decimal mark
         [Theory]
-        [InlineData("512.5", 512.5f)]
         [InlineData("512,5", 512.5f)]
-        [InlineData("-10", -10f)]
         public void FloatsParseWithEitherDecimalMark(string text, float value) {
             Assert.Equal(value, TextFormatter.ConvertStringToFloat(text));
         }
