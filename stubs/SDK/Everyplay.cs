@@ -1,5 +1,5 @@
-// Stand-in for the Everyplay video-recording plugin: not supported on this device, so recording and sharing calls
-// do nothing and no recording event is raised.
+// Stand-in for the Everyplay video-recording plugin: the device supports recording, but nothing is recorded; the
+// recorder only keeps whether it is recording or paused and reports start and stop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,17 +11,19 @@ public static class Everyplay
     public static event Action RecordingStopped;
     public static event Action<bool> FaceCamRecordingPermission;
 
-    public static bool IsSupported() { return false; }
-    public static bool IsRecordingSupported() { return false; }
-    public static bool IsRecording() { return false; }
-    public static bool IsPaused() { return false; }
-    public static void StartRecording() { }
-    public static void StopRecording() { }
-    public static void PauseRecording() { }
-    public static void ResumeRecording() { }
-    public static void Show() { Debug.Log("Everyplay.Show: not supported"); }
-    public static void ShowWithPath(string path) { Debug.Log("Everyplay.ShowWithPath " + path + ": not supported"); }
-    public static void PlayLastRecording() { }
-    public static void SetMetadata(Dictionary<string, object> metadata) { }
-    public static void ShowSharingModal() { Debug.Log("Everyplay.ShowSharingModal: not supported"); }
+    static bool recording, paused;
+
+    public static bool IsSupported() { return true; }
+    public static bool IsRecordingSupported() { return true; }
+    public static bool IsRecording() { return recording; }
+    public static bool IsPaused() { return paused; }
+    public static void StartRecording() { recording = true; paused = false; if (RecordingStarted != null) RecordingStarted(); }
+    public static void StopRecording() { recording = paused = false; if (RecordingStopped != null) RecordingStopped(); }
+    public static void PauseRecording() { paused = recording; }
+    public static void ResumeRecording() { paused = false; }
+    public static void Show() { Debug.Log("Everyplay.Show: no videos"); }
+    public static void ShowWithPath(string path) { Debug.Log("Everyplay.ShowWithPath " + path + ": no videos"); }
+    public static void PlayLastRecording() { Debug.Log("Everyplay.PlayLastRecording: nothing recorded"); }
+    public static void SetMetadata(Dictionary<string, object> metadata) { Debug.Log("Everyplay.SetMetadata " + MiniJSON.Json.Serialize(metadata)); }
+    public static void ShowSharingModal() { Debug.Log("Everyplay.ShowSharingModal: nothing recorded"); }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Gumbler cash-game SDK: enabled and installed; startOrInstallGumbler hands one local match (raised
-// through openMatchEvent and returned by getMatch) with one replay; every call and match report is logged.
+// through openMatchEvent and returned by getMatch) with one replay, which a replay report hands back the same way;
+// every call and match report is logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -94,12 +95,16 @@ public static class Gumbler
     public static void reportOngoingMatchResultJson(Dictionary<string, string> result) { Debug.Log("Gumbler.reportOngoingMatchResultJson " + MiniJSON.Json.Serialize(result)); }
     public static void reportMatchResultJsonAndReplay(Dictionary<string, string> result) { Report("reportMatchResultJsonAndReplay " + MiniJSON.Json.Serialize(result), true); }
 
-    // A replay report uses up one replay and keeps the match open; any other final report closes it.
+    // A replay report uses up one replay and hands the match back; any other final report closes it.
     static void Report(string text, bool replay)
     {
         Debug.Log("Gumbler." + text + " (match " + (match == null ? "none" : match.getMatchId()) + ")");
         if (match == null) return;
-        if (replay && match.replaysLeft > 0) match.replaysLeft--;
+        if (replay && match.replaysLeft > 0)
+        {
+            match.replaysLeft--;
+            if (openMatchEvent != null) openMatchEvent(match);
+        }
         else match = null;
     }
 }

@@ -23,12 +23,12 @@ namespace RC.GumblerGame
         public static void StartGumblerGame()
         {
             GumblerMatch match = GumblerSDK.GetMatch();
-            // From the menu tile the Gumbler app is opened and hands a match; back in the menu after a match
-            // only a match still open (a replay) starts again.
+            // From the menu tile the Gumbler app is opened and hands a match (GumblerSDK starts it); back in the
+            // menu after a match only a match still open (a replay) starts again.
             if (match == null && CoreData.gameMode != CoreData.GameModes.GumblerGame && GumblerSDK.IsGumblerEnabled())
             {
                 Gumbler.startOrInstallGumbler(new Dictionary<string, string>());
-                match = GumblerSDK.GetMatch();
+                return;
             }
             if (match == null)
             {

@@ -19,6 +19,7 @@ namespace RC.SDK
             if (!WasInit && !created)
             {
                 Gumbler.isGumblerEnabledEvent += enabledChanged;
+                Gumbler.openMatchEvent += match => GumblerGame.GumblerGameController.StartGumblerGame();
                 Gumbler.Create();
                 created = true;
                 WasInit = true;
