@@ -48,7 +48,13 @@ namespace Tests {
             // two days after install the same player does
             PlayerPrefs.SetString("InstallDataTime", DateTime.UtcNow.AddHours(-50).Ticks.ToString());
             Assert.True(Shown(interstitial));
+            CurrencyManager.SetMoney(0, CurrencyType.COINS);
             Assert.True(Shown(kiip));
+            // the moment ends with a reward the player takes, then its cooldown
+            EngineHost.Run(0.5f);
+            Assert.Equal(50, CurrencyManager.GetCurrency(CurrencyType.COINS).GetBalance());
+            Assert.True(GlobalTimeCounter.AlarmIsActive("KiipTimer"));
+            GlobalTimeCounter.DeleteAlarm("KiipTimer");
             // stopped by the stop-ads video, and for good by a purchase
             GlobalTimeCounter.AddNewAlarm("BlockAd", TimerPresets.Block_ad_time);
             Assert.False(Shown(interstitial));

@@ -24,6 +24,7 @@ namespace Tests {
         public static void Forget() {
             CoreDataLoader.ClearAllLoadedPointer();
             CoreData.AllLevel.Clear();
+            CoreDataShop.LevelsConfig.Clear();
             GamePartData.UserParts.Clear();
             GamePartData.NewParts.Clear();
             GamePartData.PartsLevels.Clear();

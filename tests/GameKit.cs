@@ -15,7 +15,6 @@ namespace Tests {
             Application.logMessageReceived += Keep;
             // a new account on the sync server each test, so no earlier profile is merged in
             System.Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "g" + System.Guid.NewGuid().ToString("N"));
-            CoreDataShop.LevelsConfig.Clear();
             CoreDataSocial.AdVideoCheckpointProb = 50;
         }
 

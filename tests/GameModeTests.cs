@@ -67,14 +67,18 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
-        // a hosted match that ends with the pilot down reports the distance reached as its score
+        // a hosted match that ends with the pilot down reports the distance reached as its score; its replay starts it again
         [Fact]
-        public void CashGameFallReportsTheDistance() {
+        public void CashGameFallReportsTheDistanceAndReplays() {
             StartIn(RC.GumblerGame.GumblerGameController.StartGumblerGame);
             Drive(40, 70);
             End(CoreData.GameState.pilotDown); Command("wait 4");
-            Command("tap splashLevelEnd/menuUIItem"); Command("wait 1");
-            Assert.Contains(Log, l => l.Contains("reportMatchResultJson") && l.Contains("\"scoreValue\":\"35000\""));
+            Command("tap splashLevelEnd/BtnRestart"); Command("wait 2");
+            Assert.Contains(Log, l => l.Contains("reportMatchResultJsonAndReplay") && l.Contains("\"scoreValue\":\"35000\""));
+            Assert.Equal(CoreData.GameState.roverBuilderMenu, CoreData.gameState);
+            Command("tap BtnPlay"); Command("wait 1");
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            Assert.Equal(CoreData.GameModes.GumblerGame, CoreData.gameMode);
             Assert.Empty(Errors);
         }
     }

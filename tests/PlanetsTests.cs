@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests {
     public class PlanetsTests : MenuTest {
-        // Job 6: progress per planet, too few coins (message), buy with coins, play.
+        // Job 6: progress per planet, too few coins (message), buy with coins, play; the first finish pays the config's award.
         [Fact]
         public void ProgressBuyAndPlay() {
             StartMenu();
@@ -20,10 +20,12 @@ namespace Tests {
             Assert.Equal(200, Coins);
             Assert.True(CoreData.AllLevel[2].Purchased);
             Assert.Equal(2, Count(Screen, "[MainMesh] Progress:"));   // Mars now shows its progress too
-            Do("tap Earth", "wait 2");
+            Do("tap Mars", "wait 2");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(CoreData.GameModes.Normal, CoreData.gameMode);
-            Assert.Equal(1, CoreData.CurrentLevel.levelID);
+            Assert.Equal(2, CoreData.CurrentLevel.levelID);
+            Do("tap BtnPlay", "wait 1", "move cabin(Clone) 40 2", "wait 1", "move cabin(Clone) 60 2", "wait 1", "move cabin(Clone) 100 2", "wait 1", "tap trophyTskNotification/btnClose", "wait 3");
+            Assert.Equal(200 + 5 + 1200, Coins);
             Assert.Empty(Errors);
         }
     }

@@ -9,6 +9,7 @@ namespace Tests {
             // these plugins start once per process: forget an earlier test's start
             Set(typeof(RC.SDK.HelpshiftSDK), "installed", false);
             Set(typeof(RC.SDK.GumblerSDK), "created", false);
+            Set(typeof(Gumbler), "openMatchEvent", null);
             Set(typeof(RC.SDK.KTPlaySDK), "started", false);
             StartGame(1);
             var wasInit = typeof(BaseSDK).GetProperty("WasInit", BindingFlags.Instance | BindingFlags.NonPublic);
