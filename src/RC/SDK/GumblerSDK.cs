@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace RC.SDK
 {
     // Static entry point for the Gumbler cash-game SDK: enabled flag and its change event, the hosted match
-    // and its result reports. Calls made before Init do nothing.
+    // (started when the app hands it over) and its result reports. Calls made before Init do nothing.
     public class GumblerSDK : BaseSDK
     {
         // The cash-games tile shows only after more app starts than this.
