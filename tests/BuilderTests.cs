@@ -73,7 +73,7 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
-        // a slot is bought at its price after the yes/no box; with too few coins the message shows instead
+        // a slot is bought at its price after the yes/no box (with too few coins the message shows instead); loading it rebuilds the builder
         [Fact]
         public void GarageSlotIsPaidAtItsPrice() {
             OpenBuilder();
@@ -88,6 +88,11 @@ namespace Tests {
             Assert.Equal(500, Coins);
             Assert.Equal(1, PlayerPrefs.GetInt("GarageSlotState1"));
             Assert.True(PlayerPrefs.HasKey("GarageSlotRover1"));
+            // cleared, then loaded from the slot: the Game scene reloads and the builder is rebuilt from it
+            Command("key Escape"); Command("tap BtnClear"); Command("tap btnYes");
+            Command("tap BtnGarage"); Command("wait 1"); Command("tap slot1/btnLoad"); Command("tap btnYes"); Command("wait 3");
+            Assert.Equal(CoreDataShop.PartType.wheel_base, Find<RoverDataModel>().GetPartSlot(0, 4).CurrentPartType);
+            Assert.False(SceneSwitcher.CrossFadeActive);
             Assert.Empty(Errors);
         }
     }

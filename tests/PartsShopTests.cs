@@ -35,6 +35,7 @@ namespace Tests {
             TapIn(Active<PlaneGetEquipment>(c => c.equipmentID == 120), "button");                          // an owned one: equip
             Assert.Equal(120, CoreDataShop.ActiveEquipmentPack[CoreDataShop.EquipmentPackType.helmet]);
             CloseSplashes();
+            Assert.Equal(owned + 1, Active<BtnPart>(b => b.CurrentPartType == CoreDataShop.PartType.wheel_roller).countOfParts);   // the builder counts the bought part
             Assert.Equal(0, GamePartData.GetPartLevel(CoreDataShop.PartType.wheel_roller));
             Coins = 5000;
             TapIn(Active<BtnPart>(b => b.CurrentPartType == CoreDataShop.PartType.wheel_roller));   // the builder's palette: upgrade menu

@@ -82,12 +82,14 @@ namespace RC.UI
             }
 
             roverDataModel.SlotWasUpdated += slotWasUpdated;
+            RoverPart.GamePartData.UserPartsChanged += userPartsChanged;
             refresh();
         }
 
         private void OnDestroy()
         {
             roverDataModel.SlotWasUpdated -= slotWasUpdated;
+            RoverPart.GamePartData.UserPartsChanged -= userPartsChanged;
         }
 
         private void Update()
@@ -166,6 +168,12 @@ namespace RC.UI
 
         private void slotWasUpdated(PartSlot slot)
         {
+            refresh();
+        }
+
+        private void userPartsChanged(CoreDataShop.PartType type)
+        {
+            ownedParts = CoreData.gameMode.InitPartBtn();
             refresh();
         }
 

@@ -109,7 +109,7 @@ namespace RC.UI
             CoreDataSaver.SaveConstructionZone();
             Analytics.Instance.LogEventUseGarage(true, false);
             SplashController.Instance.CloseSplash(SplashController.SplashNames.SplashGarage);
-            SceneSwitcher.SwitchToScene(SceneSwitcher.Scene.Game, this);
+            SceneSwitcher.SwitchToScene(SceneSwitcher.Scene.Game, GameController.Instance);
         }
     }
 }
