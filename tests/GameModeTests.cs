@@ -49,21 +49,22 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
-        // an endless distance run: one attempt spent, the distance at the fall sent to the tournament server
+        // an endless distance run, however many runs came before (no attempts spent): the distance at the fall
+        // and the rover, the never edited grid with its cabin, sent to the tournament server
         [Fact]
-        public void TournamentSpendsAnAttemptAndSendsTheDistance() {
-            GameModeTournament.TourneyData.Attempts = 3;
+        public void TournamentRunsAnyTimeAndSendsTheDistanceAndRover() {
+            GameModeTournament.TourneyData.Attempts = 0;
             StartIn(() => {
                 CoreData.gameMode = CoreData.GameModes.Tournament;
                 Switch();
                 RC2Utill.SetCurrentLevelByMissionId(8000, null);
             });
-            Assert.Equal(2, GameModeTournament.TourneyData.Attempts);
+            Assert.Equal(0, GameModeTournament.TourneyData.Attempts);
             Drive(40, 90);
             End(CoreData.GameState.criticalAltitude); Command("wait 4");
             Assert.True(Open("splashLevelEnd"));
             Assert.Equal(45, CoreDataSocial.Tournament.OldRecord);
-            Assert.Contains(Log, l => l.Contains("tournament_result"));
+            Assert.Contains(Log, l => l.Contains("key=rover;") && l.Contains("|" + (int)CoreDataShop.PartType.cabin + ":0|"));
             Assert.Empty(Errors);
         }
 

@@ -76,7 +76,7 @@ namespace RC
 
         /// <summary>
         /// The saved construction zone (CarConstructor.ConstructionZone) fills the grid; with none saved the grid
-        /// starts empty with the cabin at its default cell.
+        /// starts empty with the cabin at its default cell and is saved as the construction zone.
         /// </summary>
         public override void InitConstructionZone(PartSlot[,] constructionZoneGM, Action<PartSlot> slotWasUpdated)
         {
@@ -85,6 +85,7 @@ namespace RC
             if (CoreData.CarConstructor.PreloadedRoverZoneIsClear)
             {
                 initEmptyConstructionZone(model, view, constructionZoneGM, slotWasUpdated);
+                SaveConstructionZone(constructionZoneGM);
                 return;
             }
             for (int i = 0; i < CoreData.CarConstructor.CoustructionZoneHeight; i++)

@@ -7,8 +7,7 @@ namespace RC
 {
     /// <summary>
     /// The daily tournament (level 8000): the player's own rover on an endless course (CarBlackBox does not cap
-    /// the distance); each run spends one of the TourneyData attempts and its distance and rover go to the
-    /// tournament server.
+    /// the distance); each run's distance and rover go to the tournament server.
     /// </summary>
     public class GameModeTournament : GameModeNormal
     {
@@ -32,17 +31,8 @@ namespace RC
             return SceneManager.LoadSceneAsync(Level.Level.LevelName.Tournament.ToString(), LoadSceneMode.Additive);
         }
 
-        public override void TryRunGame()
-        {
-            if (TourneyData.Attempts <= 0)
-                return;
-            CoreData.gameState = CoreData.GameState.startGame;
-        }
-
         public override void StartGame()
         {
-            TourneyData.Attempts--;
-            CoreDataSaver.SaveTournamentLives();
             GlobalTimeCounter.DeleteStopwatch(LEVEL_STOPWATCH);
             GlobalTimeCounter.AddStopwatch(LEVEL_STOPWATCH);
             CoreData.CurrentLevel.totalRaceStarts++;
