@@ -18,8 +18,8 @@ namespace Tests {
             Sectors.SectorProbabilities[n - 1] = 1f;
         }
 
-        void OpenRoulette(int spins) {
-            StartMenu(() => { Only(2); PlayerPrefs.SetInt("WereGivenSpin", 1); });
+        void OpenRoulette(int spins, int sector = 2) {
+            StartMenu(() => { Only(sector); PlayerPrefs.SetInt("WereGivenSpin", 1); });
             CloseSplashes();
             CoreData.SpinsAvailable = spins;
             Do("tap Minigames", "wait 1");
@@ -49,6 +49,30 @@ namespace Tests {
             Do("tap okBtn", "wait 1");
             Assert.Equal(coins + Sectors.SectorValues[1], Coins);
             Assert.False(PlayerPrefs.HasKey("RouletteCurrentSectorType"));
+            Assert.Empty(Errors);
+        }
+
+        // a part or an outfit won and left unclaimed is the same prize after a restart; a part sold only in packs is
+        // never a prize (with every part sold for coins owned, the new-part sector has none and is not drawn)
+        [Fact]
+        public void PartAndOutfitPrizesSurviveARestartAndPackPartsAreNone() {
+            foreach (int sector in new[] { 4, 11 }) {   // the host's NewPart and Clothes sectors
+                OpenRoulette(1, sector);
+                Do("tap lever", "wait 6");
+                string prize = Find<RouletteResult>().titleText.text;
+                FreshProcess.Restart();
+                StartMenu();
+                CloseSplashes();
+                Do("tap Minigames", "wait 2");
+                Assert.Equal(prize, Find<RouletteResult>().titleText.text);
+                Do("tap okBtn", "wait 1");
+                FreshProcess.Restart();
+            }
+            OpenRoulette(1, 4);
+            foreach (var part in CoreDataShop.AllParts)
+                if (part.Value.Prices[0] >= 0) RC.RoverPart.GamePartData.UserParts[part.Key] = part.Value.Prices.Count;
+            Do("tap lever", "wait 6");
+            Assert.NotEqual("NewPart", PlayerPrefs.GetString("RouletteCurrentSectorType"));
             Assert.Empty(Errors);
         }
 

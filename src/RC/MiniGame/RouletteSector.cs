@@ -12,6 +12,7 @@ namespace RC.MiniGame
     {
         protected const string INDEX_KEY = "RouletteCurrentSectorIndex";
         protected const string TYPE_KEY = "RouletteCurrentSectorType";
+        protected const string PRIZE_KEY = "RouletteCurrentSectorPrize";
 
         protected int sectorIndex;
         private bool claimed;
@@ -41,6 +42,7 @@ namespace RC.MiniGame
 
         public void Generate(int index)
         {
+            PlayerPrefs.SetInt(PRIZE_KEY, Draw());
             Load(index);
             PlayerPrefs.SetInt(INDEX_KEY, index);
             PlayerPrefs.SetString(TYPE_KEY, Name);
@@ -48,7 +50,15 @@ namespace RC.MiniGame
         }
 
         /// <summary>
-        /// Chooses the prize of the sector at index (again, after a restart with an unclaimed prize).
+        /// Draws the sector's prize (a part type or an outfit id), saved with the sector until it is claimed.
+        /// </summary>
+        protected virtual int Draw()
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// Takes the sector at index with its saved prize (again, after a restart with an unclaimed prize).
         /// </summary>
         public virtual void Load(int index)
         {

@@ -30,11 +30,16 @@ namespace RC.MiniGame
             return candidates().Count > 0;
         }
 
+        protected override int Draw()
+        {
+            List<int> ids = candidates();
+            return ids.Count > 0 ? ids[UnityEngine.Random.Range(0, ids.Count)] : -1;
+        }
+
         public override void Load(int index)
         {
             base.Load(index);
-            List<int> ids = candidates();
-            prize = ids.Count > 0 ? ids[UnityEngine.Random.Range(0, ids.Count)] : -1;
+            prize = UnityEngine.PlayerPrefs.GetInt(PRIZE_KEY, -1);
         }
 
         public override void UpdateViewOfSplash()

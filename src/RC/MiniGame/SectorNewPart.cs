@@ -19,7 +19,7 @@ namespace RC.MiniGame
             foreach (KeyValuePair<CoreDataShop.PartType, DataItem.PartData> part in CoreDataShop.AllParts)
             {
                 if (part.Value.CurType == CurrencyType.COINS && part.Key != CoreDataShop.PartType.cabin
-                    && !CoreDataShop.IsLockedBuyPart(part.Key)
+                    && CoreDataShop.GetPriceOfPart(part.Key) >= 0
                     && GamePartData.GetCountOfPart(part.Key) < part.Value.Prices.Count)
                     parts.Add(part.Key);
             }
@@ -31,11 +31,16 @@ namespace RC.MiniGame
             return candidates().Count > 0;
         }
 
+        protected override int Draw()
+        {
+            List<CoreDataShop.PartType> parts = candidates();
+            return (int)(parts.Count > 0 ? parts[UnityEngine.Random.Range(0, parts.Count)] : CoreDataShop.PartType.None);
+        }
+
         public override void Load(int index)
         {
             base.Load(index);
-            List<CoreDataShop.PartType> parts = candidates();
-            prize = parts.Count > 0 ? parts[UnityEngine.Random.Range(0, parts.Count)] : CoreDataShop.PartType.None;
+            prize = (CoreDataShop.PartType)UnityEngine.PlayerPrefs.GetInt(PRIZE_KEY, (int)CoreDataShop.PartType.None);
         }
 
         public override void UpdateViewOfSplash()
