@@ -10,6 +10,7 @@ namespace Tests {
             StartMenu();
             Do("key Escape", "tap Challenges", "wait 1");
             var moon = CoreData.GameModes.Moon.ChallengeData;
+            Assert.Contains("[unlockTierInfoText] Each completed level gives " + moon.GetPriceOfTier(1), Screen);   // the next tier's reward
             Assert.Equal(ChallengeData.ChallengeStatus.UNLOCKED, moon.GetTierStatus(0));
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
             Do("tap buyButton", "wait 1");

@@ -36,6 +36,17 @@ namespace Tests {
         }
     
 
+        // Job 12, before the event: its tile counts down to the start (the pages' count to the end reads the device clock)
+        [Fact]
+        public void TileCountsDownToTheStart() {
+            Environment.SetEnvironmentVariable("GAME_CLOCK", "2016-10-20T12:00:00");
+            StartMenu();
+            CloseSplashes();
+            Assert.Contains("[MainMesh] Starts in 03d", Screen);
+            Assert.NotEqual(TextPresets.EndIn, TextPresets.Get(TextPresets.EndIn));
+            Assert.Empty(Errors);
+        }
+
         // Job 12, the candy chest: 150 candy per item already claimed opens the next; claiming grants the outfit item,
         // keeps the candy (a running total) and locks the chest at the next step's price.
         [Fact]

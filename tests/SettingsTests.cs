@@ -17,6 +17,7 @@ namespace Tests {
             Do("tap statsButton");
             Assert.Equal("SplashStatistics", Top);
             Assert.Contains("Parts bought", Screen);
+            Assert.Contains(" 0 0 -", Screen);   // no daily challenge played: none completed, no fails, no hardest one
             Do("key Escape", "tap languageButton");
             Assert.Equal("SplashSwitchLanguage", Top);
             Do("tap Language_EN");

@@ -72,7 +72,7 @@ namespace RC.UI
 
             ChallengeData daily = CoreData.GameModes.Moon.ChallengeData;
             // The hardest challenge is the one with the most tries; with no tries there is none.
-            bool anyTry = ChallengeData.TotalCountOfTry != null && ChallengeData.TotalCountOfTry.Length > 0;
+            bool anyTry = ChallengeData.TotalCountOfTry != null && Array.Exists(ChallengeData.TotalCountOfTry, count => count > 0);
 
             List<KeyValuePair<string, string>> rows = new List<KeyValuePair<string, string>>
             {
