@@ -412,9 +412,8 @@ namespace RC
 				}
 			}
 			Debug.LogFormat("(88a44-3) activeSpecialEventNames : [{0}]", string.Join(",", activeNames.ToArray()));
-			// Only the events newly added in this pass are saved, replacing the previous saved
-			// list.
-			PlayerPrefsX.SetStringArray(@"ActiveSpecialEventNames", toadd.ToArray());
+			// The whole active list is saved, replacing the previous saved list.
+			PlayerPrefsX.SetStringArray(@"ActiveSpecialEventNames", actives.ToArray());
 		}
 		
 		public static Action OnSpinsAvailableChanged = delegate() {};

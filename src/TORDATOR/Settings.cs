@@ -202,7 +202,7 @@ namespace TORDATOR
             if
             (
                 (CoreData.MainData.CountOfStartingGame <= CoreDataSocial.AdBeforeStartsIteration &&
-                CoreData.TimeAfterInstall.Hours < CoreDataSocial.AdBeforeHours) ||
+                CoreData.TimeAfterInstall.TotalHours < CoreDataSocial.AdBeforeHours) ||
 
                 PlayerPrefs.GetInt("TransactionReceiptIndex", 0) > 0 ||
                 CoreData.MainData.SeqiAP > 0 ||

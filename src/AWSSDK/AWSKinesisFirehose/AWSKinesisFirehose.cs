@@ -716,13 +716,15 @@ namespace AWSSDK.AWSKinesisFirehose
 
             Application.logMessageReceivedThreaded += firehose.LogMessageThreadedHandle;
 
-            // Background thread, so it does not keep the process alive at exit.
-            var saveThread = new Thread(firehose.SaveLogs) {IsBackground = true};
-            saveThread.Start(new [] {config.WriteLocalLogs, config.WriteKinesisLogs});
-
             // Order matters: old log files are sent first, then the saved queue is loaded before
             // Send, because Send reads requestQueue.
             firehose.SendKinesisFiles();
+
+            // Background thread, so it does not keep the process alive at exit. It starts after
+            // SendKinesisFiles, which deletes empty log files, so this session's new file is kept.
+            var saveThread = new Thread(firehose.SaveLogs) {IsBackground = true};
+            saveThread.Start(new [] {config.WriteLocalLogs, config.WriteKinesisLogs});
+
             firehose.LoadRequestQueueFromFile();
             firehose.Send();
             return firehose;

@@ -115,8 +115,8 @@ namespace RC.SDK
 
     void onSaveGameLoaded()
     {
-      // Without a stored count this sends an install event and does not call CheckNewSession; the
-      // count is persisted by the next onSave.
+      // Without a stored count this sends an install event, does not call CheckNewSession, and
+      // stores the count at once.
       if (saveExists)
         CheckNewSession();
       else
