@@ -35,6 +35,20 @@ namespace Tests {
             Assert.Single(Sent(), l => l.Contains("SplashCoinShop"));
         }
 
+        // each start's error records land in that session's log file (old files are sent before it is opened)
+        [Fact]
+        public void EachSessionKeepsItsErrorRecords() {
+            for (int i = 0; i < 40; i++) {
+                var config = new AwsKinesisConfig { StreamName = "RC_log" + i, LogLevels = new[] { LogType.Error } };
+                string ext = (string)Get(AwsKinesisFirehose.Create(config), "_kinesisFileExtension");
+                Debug.LogError("session " + i + " failed");
+                Assert.True(FreshProcess.RunUntil(() => Directory.GetFiles(Application.persistentDataPath, "*" + ext).Any(f => {
+                    using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        return r.ReadToEnd().Contains("session " + i + " failed");
+                }), 1), "session " + i);
+            }
+        }
+
         // a Firehose that fails its first calls and records what got through
         class Flaky : IAmazonKinesisFirehose {
             public int Failures;

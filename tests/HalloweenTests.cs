@@ -74,5 +74,18 @@ namespace Tests {
             Assert.False(UnityEngine.PlayerPrefs.HasKey("Halloween2016CanTakeGifts"));
             Assert.Empty(Errors);
         }
+
+        // Job 12, after the event: a player who opened the menu while it ran is told that it has ended.
+        [Fact]
+        public void TheEndShowsToAPlayerWhoSawTheEvent() {
+            Environment.SetEnvironmentVariable("GAME_CLOCK", "2016-10-26T12:00:00");
+            StartMenu();
+            UnityEngine.EngineHost.Quit();
+            FreshProcess.Restart();
+            Environment.SetEnvironmentVariable("GAME_CLOCK", "2016-11-02T12:00:00");
+            StartMenu();
+            Assert.Equal("HalloweenIsOverOffer", Top);
+            Assert.Contains("Halloween has ended", Screen);
+        }
     }
 }

@@ -7,7 +7,8 @@ namespace Tests {
         // Job 10: sound and music toggles saved, statistics, language, help, stop ads for a video, leaderboard, achievements.
         [Fact]
         public void TogglesScreensAndStopAds() {
-            StartMenu(() => PlayerPrefs.SetInt("countOfStartingGame", 10));
+            // few starts, but installed two days and an hour ago: past the 24 hours without ads
+            StartMenu(() => PlayerPrefs.SetString("InstallDataTime", System.DateTime.UtcNow.AddHours(-49).Ticks.ToString()));
             Do("key Escape", "tap SettingsButton", "wait 1");
             bool effects = CoreDataOptions.soundEffectActive, music = CoreDataOptions.soundMusicActive;
             Do("tap soundEffectButton", "tap soundMusicButton");
