@@ -32,6 +32,7 @@ namespace Tests {
             CurrencyManager.ClearAllCurrency();
             CoreData.CarConstructor.PreloadedRoverZoneIsClear = true;
             GlobalTimeCounter.ClearAllAlarms();
+            GlobalTimeCounter.OnApplicationActive = state => { };   // (no listener of an earlier run hears the first show)
             CoreData.gameState = CoreData.GameState.mainMenu;
             // the mode a race left (tournament, daily: not savable) and the daily level count read from the scene table
             Set(typeof(CoreData), "gameModeCache", CoreData.GameModes.None);

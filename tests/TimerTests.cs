@@ -38,5 +38,29 @@ namespace Tests {
             Assert.Equal(0, CoreData.TodayAdViewsCount);
             Assert.True(GlobalTimeCounter.GetLeftTime("NewDayAlarm") > 0);
         }
+
+        // daily lives lost, then restarts with the network clock 15 and 50 minutes on: lives come back as their alarms say
+        [Fact]
+        public void DailyLivesComeBackAcrossRestarts() {
+            var t0 = new DateTime(2026, 3, 2, 12, 0, 0);
+            Func<int, int> startAt = minutes => {
+                Environment.SetEnvironmentVariable("GAME_CLOCK", t0.AddMinutes(minutes).ToString("s"));
+                StartGame(1);
+                return CoreData.GameModes.Moon.Data.Attempts;
+            };
+            try {
+                startAt(0);
+                CoreData.GameModes.Moon.Data.Attempts = 0;
+                EngineHost.Quit();
+                FreshProcess.Restart();
+                Assert.Equal(1, startAt(15));
+                Assert.InRange(GlobalTimeCounter.GetLeftTime("MoonAttempts2") + GlobalTimeCounter.GetLeftTime("MoonAttempts3"), 19 * 60f, 20 * 60f);
+                EngineHost.Quit();
+                FreshProcess.Restart();
+                Assert.Equal(3, startAt(50));
+                Assert.False(GlobalTimeCounter.AlarmIsActive("MoonAttempts1") || GlobalTimeCounter.AlarmIsActive("MoonAttempts2") || GlobalTimeCounter.AlarmIsActive("MoonAttempts3"));
+            }
+            finally { Environment.SetEnvironmentVariable("GAME_CLOCK", null); }
+        }
     }
 }

@@ -28,6 +28,10 @@ namespace RC
         {
             RCiOSCacheCleaner.StartCleaningCache();
             GlobalTimeCounter.InitGlobalTimeCounter(globalTimeCounter);
+            // The game has focus as it starts: the time counter loads the saved alarms now, before
+            // GameLoader loads the data in Start (the lives set their timers from the running
+            // alarms) and before AlarmListner checks them; the engine's first focus comes later.
+            GlobalTimeCounter.Instance.SendMessage("OnApplicationFocus", true);
             if (GlobalTimeCounter.Instance.GetComponent<AlarmListner>() == null)
             {
                 GlobalTimeCounter.Instance.gameObject.AddComponent<AlarmListner>();
