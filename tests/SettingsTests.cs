@@ -8,7 +8,8 @@ namespace Tests {
         [Fact]
         public void TogglesScreensAndStopAds() {
             StartMenu(() => {
-                PlayerPrefs.SetInt("countOfStartingGame", 10);
+                // few starts, but installed two days and an hour ago: past the 24 hours without ads
+                PlayerPrefs.SetString("InstallDataTime", System.DateTime.UtcNow.AddHours(-49).Ticks.ToString());
                 // Mars done in 42.5 s and the trophy that gives the view-from-above achievement claimed
                 CoreData.AllLevel[2] = new LevelData(2, true) { WasComplete = true };
                 CoreData.AllLevel[2].RecordTimePoint.Add(42.5);
