@@ -41,6 +41,8 @@ namespace Tests {
             CoreDataConfigManager.ConfigWasLoaded = false;
             Set(typeof(NTP), "offset", null);   // no network time yet
             Set(typeof(NetworkTime), "request", null);
+            NetworkTime.OnServerTimeHaveUpdated = () => { };
+            Set(typeof(GlobalTimeCounter), "reloadWithValidationTimeCache", false);
             Set(typeof(CoreDataConfigManager), "currentSessionCounter", 0);
             foreach (FieldInfo f in typeof(CoreData.MainData).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
                 if (f.FieldType == typeof(int) && f.Name.EndsWith("Cache")) f.SetValue(null, 0);
