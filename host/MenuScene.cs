@@ -50,6 +50,7 @@ namespace Host {
             for (int i = 0; i < 3; i++) { candies[i] = new GameObject("candy" + i); candies[i].transform.SetParent(((GameObject)Get(planet, "candyContainter")).transform, false); }
             Set(planet, "candySprites", candies);
             Set(planet, "candyOffset", new[] { new Vector2(0, 0), new Vector2(-0.2f, 0), new Vector2(-0.4f, 0) });
+            GameUnder(planet, "buyButton", "buttonText");   // the price is the buy button's label
 
             // challenges
             var tierGen = pages.TiersOfChallengesMenu.gameObject.AddComponent<ChallengeTierGenerator>();
@@ -111,6 +112,10 @@ namespace Host {
                 text.transform.SetParent(sector.transform, false);
                 text.AddComponent<tk2dTextMesh>();
             }
+            // the buy button (its price inside it), its title and the sold-out sign in the container that shows and hides them; the timer's icon and text in theirs
+            GameUnder(roulette, "buyButton", "buyButtonText");
+            GameUnder(roulette, "buyButtonCotainer", "buyButtonTitleText", "buyButton", "soldOutButton");
+            GameUnder(roulette, "freeSpinTimerContainer", "freeSpinTimerIcon", "freeSpinTimerText");
             MenuLamps(roulette, "lampsAroundSpinsCount", 12);
             MenuLamps(roulette, "arrowIndicators", 3);
             var lever = Get(roulette, "lever");
