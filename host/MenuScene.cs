@@ -218,7 +218,7 @@ namespace Host {
             "DailyChallengeOffer", "HalloweenEventOffer", "HalloweenIsOverOffer", "GetCandyOffer", "HalloweenGift",
             "SplashADSMessage", "TrophyTskNotification", "SplashCoinsShop", "SplashDevMenu",
             "SplashEquipmentShop", "SplashGiveGift", "SplashHelp", "SplashLevelEnded", "SplashLockScreen",
-            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies" };
+            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies", "SplashCouponReward" };
 
         static void MenuSplashes(SplashController controller) {
             // the category tiles are clones of this one; a tile is clicked through its own tk2dUIItem
@@ -233,6 +233,7 @@ namespace Host {
                 options[i] = new SplashSwitchLanguage.LanguageOption { Code = codes[i], Button = button };
             }
             Set(controller.splashSwitchLanguage, "languages", options);
+            controller.splashMessageBox.hidePrevious = false;   // a dialog box leaves the splash under it open
             foreach (var f in typeof(SplashController).GetFields()) {
                 var splash = f.GetValue(controller) as RC.SplashBase;
                 if (splash == null) continue;
