@@ -12,6 +12,7 @@ namespace Tests {
             var moon = CoreData.GameModes.Moon.ChallengeData;
             Assert.Equal(ChallengeData.ChallengeStatus.UNLOCKED, moon.GetTierStatus(0));
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
+            Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(8));   // tier 9 is there (the Alien and Bigfoot trophies' task)
             Do("tap buyButton", "wait 1");
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
             Do("tap Level 0", "wait 2");
