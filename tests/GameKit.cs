@@ -51,16 +51,12 @@ namespace Tests {
             for (int i = 1; i <= 4; i++) if (Open("splashTutorial_" + i)) Command("tap splashTutorial_" + i + "/menuUIItem");
         }
 
-        // ends the run: the cabin spends its last energy, a rock hits the pilot's head, or the rover falls below the level
+        // ends the run: the cabin spends its last energy, the pilot's head goes into the ground, or the rover falls below the level
         protected static void End(CoreData.GameState ending) {
             var cabin = EngineHost.Find("cabin(Clone)").transform;
             if (ending == CoreData.GameState.fuelEmpty) CoreData.CurrentLevel.energy = 0.1f;
             else if (ending == CoreData.GameState.criticalAltitude) Command("move cabin(Clone) " + cabin.position.x + " -50");
-            else {
-                var rock = new GameObject("rock");
-                rock.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-                rock.transform.position = cabin.Find("head").position;
-            }
+            else Command("move cabin(Clone) " + cabin.position.x + " -1");
             Command("wait 2.5");
             CloseNotices();
         }

@@ -10,7 +10,11 @@ namespace Tests {
             StartGame(12);
             Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
             long before = Coins;
-            Drive(40, 60, 100);
+            Command("move cabin(Clone) 20 0.5"); Command("wait 1");   // on the ground
+            Drive(40, 60);                                             // in the air
+            Command("move cabin(Clone) 80 0.5"); Command("wait 1");   // landed: the airtime counts
+            Assert.InRange(CoreData.CurrentLevel.flightTime, 1.5f, 2.5f);
+            Drive(100);
             CloseNotices();
             Command("wait 3");
             Assert.True(Open("splashFinish"));
