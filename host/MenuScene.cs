@@ -67,7 +67,7 @@ namespace Host {
             Set(tourType, "page", pages.TournamentsType);
             var tourPlane = new GameObject("TournamentTypePlane").AddComponent<TournamentTypePlane>();
             tourPlane.transform.SetParent(pages.TournamentsType.transform, false);
-            Set(tourPlane, "openCloseAnimation", tourPlane.gameObject.AddComponent<DOEOpeningClosing>());
+            Set(tourPlane, "openCloseAnimation", MenuOpeningClosing(tourPlane));
             MenuOwnItem(tourPlane);
             Set(tourType, "plane", tourPlane);
             var launcher = pages.TournamentsLauncher.gameObject.AddComponent<TournamentsLauncherMenu>();
@@ -174,8 +174,25 @@ namespace Host {
         static void MenuGenerator(Component generator, Page page, string animationField = "openCloseAnimation") {
             Set(generator, "page", page);
             var plane = (Component)Get(generator, "planePref");
-            if (animationField != null) Set(plane, animationField, plane.gameObject.AddComponent<DOEOpeningClosing>());
+            if (animationField != null) Set(plane, animationField, MenuOpeningClosing(plane));
             MenuOwnItem(plane);
+        }
+
+        // a plane's opening and closing as its prefab wires them: a DOEAnimation scaling the plane up from nothing,
+        // restarted on opening and played backwards on closing (the plane hides when it ends)
+        static DOEOpeningClosing MenuOpeningClosing(Component plane) {
+            var openClose = plane.gameObject.AddComponent<DOEOpeningClosing>();
+            var scale = plane.gameObject.AddComponent<DOEAnimation>();
+            scale.animationType = DG.Tweening.DOTweenAnimationType.Scale;
+            scale.isFrom = true;
+            scale.endValueV3 = Vector3.zero;
+            scale.duration = 0.25f;
+            scale.autoPlay = false;
+            scale.autoKill = false;
+            scale.ActionAfterCreation = DOEAnimation.TypesOfActions.Rewind;   // made at rest, full size
+            ((UnityEvent)Get(openClose, "OnOpen")).AddPersistentCall(scale, "DOERestart");
+            ((UnityEvent)Get(openClose, "OnClose")).AddPersistentCall(scale, "DOEPlayBackwards");
+            return openClose;
         }
 
         // a plane or button is tapped on its own tk2dUIItem

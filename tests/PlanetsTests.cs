@@ -8,7 +8,11 @@ namespace Tests {
         [Fact]
         public void ProgressBuyAndPlay() {
             StartMenu();
-            Do("key Escape", "tap Planets", "wait 1");
+            Do("key Escape", "tap Planets", "wait 0.1");
+            var earth = Active<TORDATOR.PlanetsPlane>(p => p.name == "Earth").GetComponent<DOEOpeningClosing>();
+            Assert.True(earth.IsPlaying);   // the plane's opening animation runs
+            Do("wait 1");
+            Assert.False(earth.IsPlaying);
             Assert.Contains("Progress: 0% (0m)", Screen);
             Coins = 100;
             Do("tap Mars/buyButton");
@@ -20,6 +24,7 @@ namespace Tests {
             Assert.Equal(200, Coins);
             Assert.True(CoreData.AllLevel[2].Purchased);
             Assert.Equal(2, Count(Screen, "[MainMesh] Progress:"));   // Mars now shows its progress too
+            Assert.DoesNotContain("] 500", Screen);                     // and no longer its price
             Do("tap Earth", "wait 2");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(CoreData.GameModes.Normal, CoreData.gameMode);
