@@ -73,6 +73,15 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
+        // the coin shop opens from the builder with its packs
+        [Fact]
+        public void CoinShopOpensFromTheBuilder() {
+            OpenBuilder();
+            Command("tap btnGetCoins"); Command("wait 1");
+            Assert.Contains("Ad-free with every purchase", Screen());
+            Assert.Empty(Errors);
+        }
+
         // a slot is bought at its price after the yes/no box; with too few coins the message shows instead
         [Fact]
         public void GarageSlotIsPaidAtItsPrice() {

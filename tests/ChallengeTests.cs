@@ -17,6 +17,7 @@ namespace Tests {
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
             Do("tap Level 0", "wait 2");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.NotNull(UnityEngine.EngineHost.Find("LivesBarOfUIElement/life2"));   // three lives shown in the builder
             Assert.Equal(1, ((GameModeChallenges)CoreData.gameMode).ChallengeId);
             moon.Attempts = 0;
             Coins = 1000;

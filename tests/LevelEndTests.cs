@@ -23,6 +23,7 @@ namespace Tests {
             CurrencyManager.GetCurrency(CurrencyType.COINS).SetBalance(10);
             Command("tap checkPointBtn"); Command("wait 1");
             Assert.True(Open("splashMessageBox"));
+            Assert.True(Open("splashLevelEnd"));   // the message box leaves the level end open under it
             Command("key Escape"); Command("wait 1");
             Assert.Equal(10, Coins);
             CurrencyManager.GetCurrency(CurrencyType.COINS).SetBalance(100);

@@ -12,6 +12,9 @@ namespace Tests {
             Assert.Equal("DailyChallengeOffer", Top);
             Do("key Escape");
             Assert.Null(Top);
+            SplashController.Instance.RegisterOpenedSplash(SplashController.SplashNames.SplashCouponReward);
+            Assert.Contains("You received", Screen);   // the coupon reward window shows on its first opening
+            Do("key Escape");
             var screen = Screen;
             foreach (var tile in new[] { "Planets", "Challenges", "Tournaments", "Trophies", "Minigames" }) Assert.Contains("[MainMesh] " + tile, screen);
             Assert.DoesNotContain("Cash games", screen);   // only after more than 3 starts
