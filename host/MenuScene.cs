@@ -50,6 +50,7 @@ namespace Host {
             for (int i = 0; i < 3; i++) { candies[i] = new GameObject("candy" + i); candies[i].transform.SetParent(((GameObject)Get(planet, "candyContainter")).transform, false); }
             Set(planet, "candySprites", candies);
             Set(planet, "candyOffset", new[] { new Vector2(0, 0), new Vector2(-0.2f, 0), new Vector2(-0.4f, 0) });
+            GameUnder(planet, "buyButton", "buttonText");   // the price is the buy button's label
 
             // challenges
             var tierGen = pages.TiersOfChallengesMenu.gameObject.AddComponent<ChallengeTierGenerator>();
@@ -66,7 +67,7 @@ namespace Host {
             Set(tourType, "page", pages.TournamentsType);
             var tourPlane = new GameObject("TournamentTypePlane").AddComponent<TournamentTypePlane>();
             tourPlane.transform.SetParent(pages.TournamentsType.transform, false);
-            Set(tourPlane, "openCloseAnimation", tourPlane.gameObject.AddComponent<DOEOpeningClosing>());
+            Set(tourPlane, "openCloseAnimation", MenuOpeningClosing(tourPlane));
             MenuOwnItem(tourPlane);
             Set(tourType, "plane", tourPlane);
             var launcher = pages.TournamentsLauncher.gameObject.AddComponent<TournamentsLauncherMenu>();
@@ -111,6 +112,10 @@ namespace Host {
                 text.transform.SetParent(sector.transform, false);
                 text.AddComponent<tk2dTextMesh>();
             }
+            // the buy button (its price inside it), its title and the sold-out sign in the container that shows and hides them; the timer's icon and text in theirs
+            GameUnder(roulette, "buyButton", "buyButtonText");
+            GameUnder(roulette, "buyButtonCotainer", "buyButtonTitleText", "buyButton", "soldOutButton");
+            GameUnder(roulette, "freeSpinTimerContainer", "freeSpinTimerIcon", "freeSpinTimerText");
             MenuLamps(roulette, "lampsAroundSpinsCount", 12);
             MenuLamps(roulette, "arrowIndicators", 3);
             var lever = Get(roulette, "lever");
@@ -169,8 +174,25 @@ namespace Host {
         static void MenuGenerator(Component generator, Page page, string animationField = "openCloseAnimation") {
             Set(generator, "page", page);
             var plane = (Component)Get(generator, "planePref");
-            if (animationField != null) Set(plane, animationField, plane.gameObject.AddComponent<DOEOpeningClosing>());
+            if (animationField != null) Set(plane, animationField, MenuOpeningClosing(plane));
             MenuOwnItem(plane);
+        }
+
+        // a plane's opening and closing as its prefab wires them: a DOEAnimation scaling the plane up from nothing,
+        // restarted on opening and played backwards on closing (the plane hides when it ends)
+        static DOEOpeningClosing MenuOpeningClosing(Component plane) {
+            var openClose = plane.gameObject.AddComponent<DOEOpeningClosing>();
+            var scale = plane.gameObject.AddComponent<DOEAnimation>();
+            scale.animationType = DG.Tweening.DOTweenAnimationType.Scale;
+            scale.isFrom = true;
+            scale.endValueV3 = Vector3.zero;
+            scale.duration = 0.25f;
+            scale.autoPlay = false;
+            scale.autoKill = false;
+            scale.ActionAfterCreation = DOEAnimation.TypesOfActions.Rewind;   // made at rest, full size
+            ((UnityEvent)Get(openClose, "OnOpen")).AddPersistentCall(scale, "DOERestart");
+            ((UnityEvent)Get(openClose, "OnClose")).AddPersistentCall(scale, "DOEPlayBackwards");
+            return openClose;
         }
 
         // a plane or button is tapped on its own tk2dUIItem
@@ -213,7 +235,7 @@ namespace Host {
             "DailyChallengeOffer", "HalloweenEventOffer", "HalloweenIsOverOffer", "GetCandyOffer", "HalloweenGift",
             "SplashADSMessage", "TrophyTskNotification", "SplashCoinsShop", "SplashDevMenu",
             "SplashEquipmentShop", "SplashGiveGift", "SplashHelp", "SplashLevelEnded", "SplashLockScreen",
-            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies" };
+            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies", "SplashCouponReward" };
 
         static void MenuSplashes(SplashController controller) {
             // the category tiles are clones of this one; a tile is clicked through its own tk2dUIItem
@@ -228,6 +250,7 @@ namespace Host {
                 options[i] = new SplashSwitchLanguage.LanguageOption { Code = codes[i], Button = button };
             }
             Set(controller.splashSwitchLanguage, "languages", options);
+            controller.splashMessageBox.hidePrevious = false;   // a dialog box leaves the splash under it open
             foreach (var f in typeof(SplashController).GetFields()) {
                 var splash = f.GetValue(controller) as RC.SplashBase;
                 if (splash == null) continue;

@@ -13,10 +13,12 @@ namespace Tests {
             Assert.Contains("[unlockTierInfoText] Each completed level gives " + moon.GetPriceOfTier(1), Screen);   // the next tier's reward
             Assert.Equal(ChallengeData.ChallengeStatus.UNLOCKED, moon.GetTierStatus(0));
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
+            Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(8));   // tier 9 is there (the Alien and Bigfoot trophies' task)
             Do("tap buyButton", "wait 1");
             Assert.Equal(ChallengeData.ChallengeStatus.LOCKED, moon.GetTierStatus(1));
             Do("tap Level 0", "wait 2");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.NotNull(UnityEngine.EngineHost.Find("LivesBarOfUIElement/life2"));   // three lives shown in the builder
             Assert.Equal(1, ((GameModeChallenges)CoreData.gameMode).ChallengeId);
             moon.Attempts = 0;
             Coins = 1000;
