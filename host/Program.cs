@@ -111,21 +111,13 @@ namespace Host {
         static GameObject FindActive(string name) {
             int n, hash = name.LastIndexOf('#');
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash); else n = 1;
-            var parts = name.TrimStart('/').Split('/');
-            var all = EngineHost.AllObjects.Where(o => o.activeInHierarchy && IsAt(o.transform, parts, name.StartsWith("/"))).ToList();
+            var all = EngineHost.FindAll(name).ToList();
             if (all.Count == 0) {
                 // a name shared by several objects: the ones that hold a UI item first; a line break in a name is typed as a space
                 all = EngineHost.AllObjects.Where(o => o != null && o.activeInHierarchy && o.name.Replace('\n', ' ') == name)
                     .OrderBy(o => o.GetComponent<tk2dUIItem>() == null).ToList();
             }
             return all.ElementAtOrDefault(n - 1);
-        }
-
-        // the object's name and its parents' names end with the parts of the path (from the root when rooted)
-        static bool IsAt(Transform t, string[] parts, bool rooted) {
-            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.gameObject.name != parts[i]) return false;
-            return !rooted || t == null;
         }
 
         // The open splashes, the current menu page and the text of every active text mesh.

@@ -173,6 +173,13 @@ namespace UnityEngine
 
         public static GameObject Find(string nameOrPath)
         {
+            foreach (var go in FindAll(nameOrPath)) return go;
+            return null;
+        }
+
+        // The active objects with that name or path (a rooted path starts with '/'), in the order they were made.
+        public static IEnumerable<GameObject> FindAll(string nameOrPath)
+        {
             var parts = nameOrPath.TrimStart('/').Split('/');
             bool rooted = nameOrPath.StartsWith("/");
             foreach (var go in objects)
@@ -185,9 +192,8 @@ namespace UnityEngine
                     t = t.parent;
                     ok = t != null && t.gameObject.name == parts[i];
                 }
-                if (ok && (!rooted || t.parent == null)) return go;
+                if (ok && (!rooted || t.parent == null)) yield return go;
             }
-            return null;
         }
 
         public static IEnumerable<GameObject> AllObjects
