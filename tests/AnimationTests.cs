@@ -6,20 +6,21 @@ using Xunit;
 
 namespace Tests {
     public class AnimationTests : ServiceTest {
-        // a half-second move up by 100, kept after it ends, as the splash prefabs set it (on an object not yet started)
+        // a half-second scale from 0 to 100 high, kept after it ends (on an object not yet started)
         static DOEAnimation Move(string name) {
             var go = new GameObject(name);
             go.SetActive(false);
+            go.transform.localScale = new Vector3(1, 0, 1);
             var anim = go.AddComponent<DOEAnimation>();
-            anim.animationType = DOTweenAnimationType.LocalMove;
-            anim.endValueV3 = new Vector3(0, 100, 0);
+            anim.animationType = DOTweenAnimationType.Scale;
+            anim.endValueV3 = new Vector3(1, 100, 1);
             anim.duration = 0.5f;
             anim.autoKill = false;
             anim.autoPlay = false;
             return anim;
         }
 
-        static float Y(Component c) { return c.transform.localPosition.y; }
+        static float Y(Component c) { return c.transform.localScale.y; }
 
         [Fact]
         public void SplashOpensAndClosesThroughItsAnimations() {

@@ -6,11 +6,11 @@ using UnityEngine;
 namespace RC
 {
     // Network time (UTC), asked from a time server with a plain SNTP request over UDP (see NetworkTime). The server
-    // is the environment variable GAME_TIME_SERVER ("host:port"), by default pool.ntp.org:123. Until an answer came
-    // IsOk is false and the time is the device clock; then it is the device clock shifted by the answer's offset.
+    // is the environment variable GAME_TIME_SERVER ("host:port"); unset, the request fails as with no network. Until
+    // an answer came IsOk is false and the time is the device clock; then it is the device clock shifted by the
+    // answer's offset.
     public class NTP
     {
-        private const string DEFAULT_SERVER = "pool.ntp.org:123";
         private static readonly NTP instance = new NTP();
         private static TimeSpan? offset;
 
@@ -55,7 +55,13 @@ namespace RC
         internal static ThreadOperationWithRetry<TimeSpan>.OperationResult Ask()
         {
             var result = new ThreadOperationWithRetry<TimeSpan>.OperationResult();
-            string[] server = (Environment.GetEnvironmentVariable("GAME_TIME_SERVER") ?? DEFAULT_SERVER).Split(':');
+            string setting = Environment.GetEnvironmentVariable("GAME_TIME_SERVER");
+            if (string.IsNullOrEmpty(setting))
+            {
+                Debug.Log("NTP, no network");
+                return result;
+            }
+            string[] server = setting.Split(':');
             try
             {
                 using (var udp = new UdpClient(server[0], int.Parse(server[1])))

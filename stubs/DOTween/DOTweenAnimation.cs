@@ -55,7 +55,7 @@ namespace DG.Tweening
         Tween made;
 
         // Builds the tween from the fields (killing the previous one); it starts paused unless autoPlay is set.
-        // Types other than move, rotate, scale, colour, fade and text make no tween.
+        // Types other than scale and fade make no tween.
         public void CreateTween()
         {
             if (tween != null) tween.Kill(false);
@@ -65,29 +65,14 @@ namespace DG.Tweening
             Tweener tw = null;
             switch (animationType)
             {
-                case DOTweenAnimationType.Move:
-                    var rb = t as Rigidbody2D;
-                    tw = rb != null ? rb.DOMove(endValueV3, duration) : tr.DOMove(endValueV3, duration);
-                    break;
-                case DOTweenAnimationType.LocalMove: tw = tr.DOLocalMove(endValueV3, duration); break;
-                case DOTweenAnimationType.Rotate: tw = tr.DORotate(endValueV3, duration, optionalRotationMode); break;
-                case DOTweenAnimationType.LocalRotate: tw = tr.DOLocalRotate(endValueV3, duration, optionalRotationMode); break;
                 case DOTweenAnimationType.Scale:
                     tw = optionalBool0 ? tr.DOScale(endValueFloat, duration) : tr.DOScale(endValueV3, duration);
                     break;
-                case DOTweenAnimationType.Color:
                 case DOTweenAnimationType.Fade:
-                    bool fade = animationType == DOTweenAnimationType.Fade;
                     var sprite = t as tk2dBaseSprite ?? t.GetComponent<tk2dBaseSprite>();
                     var text = t as tk2dTextMesh ?? t.GetComponent<tk2dTextMesh>();
-                    if (sprite != null) tw = fade ? sprite.DOFade(endValueFloat, duration) : sprite.DOColor(endValueColor, duration);
-                    else if (text != null) tw = fade ? text.DOFade(endValueFloat, duration) : text.DOColor(endValueColor, duration);
-                    break;
-                case DOTweenAnimationType.Text:
-                    var mesh = t as tk2dTextMesh ?? t.GetComponent<tk2dTextMesh>();
-                    string full = endValueString ?? "";
-                    if (mesh != null)
-                        tw = DOTween.To(k => { mesh.text = full.Substring(0, Mathf.Clamp((int)(k * full.Length + 0.5f), 0, full.Length)); mesh.Commit(); }, 0f, 1f, duration);
+                    if (sprite != null) tw = sprite.DOFade(endValueFloat, duration);
+                    else if (text != null) tw = text.DOFade(endValueFloat, duration);
                     break;
             }
             if (tw == null) return;

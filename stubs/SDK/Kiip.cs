@@ -1,8 +1,6 @@
 // Stand-in for the Kiip rewards plugin: every saved moment finishes with a reward ready (a poptart); showing the poptart
-// gives its content, 50 coins, which the player takes, and closes it. The plugin's answers come one per frame, as it
-// delivers them.
+// gives its content, 50 coins, which the player takes, and closes it. The plugin's answers come on the next frame.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class Kiip
@@ -12,17 +10,7 @@ public class Kiip
         public int quantity;
     }
 
-    sealed class Courier : MonoBehaviour
-    {
-        void Update()
-        {
-            if (pending.Count > 0) pending.Dequeue()();
-        }
-    }
-
     const int RewardCoins = 50;
-    static readonly Queue<Action> pending = new Queue<Action>();
-    static Courier courier;
     static bool poptartReady;
 
     public static Kiip instance = new Kiip();
@@ -46,7 +34,7 @@ public class Kiip
     public static void saveMoment(string momentId)
     {
         Debug.Log("Kiip.saveMoment " + momentId + ": a reward is ready");
-        Send(() => { poptartReady = true; if (onSaveMomentFinishedEvent != null) onSaveMomentFinishedEvent(true); });
+        StandInRunner.NextFrame(() => { poptartReady = true; if (onSaveMomentFinishedEvent != null) onSaveMomentFinishedEvent(true); });
     }
 
     public static void showPoptart()
@@ -54,20 +42,8 @@ public class Kiip
         if (!poptartReady) { Debug.Log("Kiip.showPoptart: nothing to show"); return; }
         poptartReady = false;
         Debug.Log("Kiip.showPoptart: the player takes " + RewardCoins + " coins");
-        Send(() => { if (onShowPoptartEvent != null) onShowPoptartEvent(); });
-        Send(() => { if (onContentEvent != null) onContentEvent(new Content { quantity = RewardCoins }); });
-        Send(() => { if (onDismissPoptartEvent != null) onDismissPoptartEvent(); });
-    }
-
-    static void Send(Action ev)
-    {
-        if (courier == null)
-        {
-            pending.Clear();
-            var go = new GameObject("KiipPlugin");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            courier = go.AddComponent<Courier>();
-        }
-        pending.Enqueue(ev);
+        StandInRunner.NextFrame(() => { if (onShowPoptartEvent != null) onShowPoptartEvent(); });
+        StandInRunner.NextFrame(() => { if (onContentEvent != null) onContentEvent(new Content { quantity = RewardCoins }); });
+        StandInRunner.NextFrame(() => { if (onDismissPoptartEvent != null) onDismissPoptartEvent(); });
     }
 }

@@ -78,7 +78,6 @@ namespace UnityEngine
             Time.m_UnscaledDelta = Time.FrameStep;
             Time.m_DeltaTime = Time.FrameStep * Time.timeScale;
             Time.m_UnscaledTime += Time.FrameStep;
-            Time.m_Realtime += Time.FrameStep;
             Time.m_Time += Time.m_DeltaTime;
 
             SceneManager.ProcessPending();
@@ -366,7 +365,7 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     Coroutines.StopAll(mb);
-                    Invokes.Cancel(mb, null);
+                    Invokes.Cancel(mb);
                     if (mb.enabledState) { mb.enabledState = false; Messages.Invoke(mb, "OnDisable"); }
                     if (mb.awoken) Messages.Invoke(mb, "OnDestroy");
                 }
@@ -394,7 +393,7 @@ namespace UnityEngine
                     var mb = c as MonoBehaviour;
                     if (mb == null || mb.m_Destroyed) continue;
                     Coroutines.StopAll(mb);
-                    Invokes.Cancel(mb, null);
+                    Invokes.Cancel(mb);
                     if (mb.enabledState) { mb.enabledState = false; Messages.Invoke(mb, "OnDisable"); }
                 }
             foreach (var g in all)

@@ -169,9 +169,9 @@ namespace UnityEngine
             list.Add(new Entry { owner = owner, name = name, time = Time.m_Time + time, rate = rate });
         }
 
-        internal static void Cancel(MonoBehaviour owner, string name)
+        internal static void Cancel(MonoBehaviour owner)
         {
-            foreach (var e in list) if (e.owner == owner && (name == null || e.name == name)) e.cancelled = true;
+            foreach (var e in list) if (e.owner == owner) e.cancelled = true;
         }
 
         internal static void Run()

@@ -4,7 +4,7 @@ namespace UnityEngine
     public static class Time
     {
         internal const float FrameStep = 1f / 60f;
-        internal static double m_Time, m_UnscaledTime, m_Realtime, m_FixedTime;
+        internal static double m_Time, m_UnscaledTime, m_FixedTime;
         internal static float m_DeltaTime, m_UnscaledDelta;
         internal static int m_FrameCount;
         internal static bool inFixedStep;
@@ -27,7 +27,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            m_Time = m_UnscaledTime = m_Realtime = m_FixedTime = 0;
+            m_Time = m_UnscaledTime = m_FixedTime = 0;
             m_DeltaTime = m_UnscaledDelta = 0f;
             m_FrameCount = 0; inFixedStep = false; m_TimeScale = 1f; m_FixedDelta = FrameStep;
         }

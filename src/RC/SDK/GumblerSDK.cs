@@ -19,7 +19,7 @@ namespace RC.SDK
             if (!WasInit && !created)
             {
                 Gumbler.isGumblerEnabledEvent += enabledChanged;
-                Gumbler.openMatchEvent += match => GumblerGame.GumblerGameController.StartGumblerGame();
+                Gumbler.openMatchEvent += matchOpened;
                 Gumbler.Create();
                 created = true;
                 WasInit = true;
@@ -57,6 +57,11 @@ namespace RC.SDK
         private static void enabledChanged(bool isEnable)
         {
             isEnableEvent(isEnable);
+        }
+
+        private static void matchOpened(GumblerMatch match)
+        {
+            GumblerGame.GumblerGameController.StartGumblerGame();
         }
     }
 }
