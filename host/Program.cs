@@ -50,13 +50,6 @@ namespace Host {
             var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (a.Length == 0) return true;
             switch (a[0]) {
-                case "tap": {
-                    var item = FindActive(string.Join(" ", a.Skip(1)));
-                    var ui = item == null ? null : item.GetComponent<tk2dUIItem>();
-                    if (ui == null) Console.WriteLine("no active UI item " + string.Join(" ", a.Skip(1))); else ui.SimulateTap();
-                    EngineHost.Frame();
-                    break;
-                }
                 case "key":
                     Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
                     EngineHost.Frame(); EngineHost.Frame();
@@ -71,12 +64,16 @@ namespace Host {
                     EngineHost.Frame();
                     break;
                 }
+                case "tap":
                 case "drag": {
-                    // presses on FROM's UI item, moves the pointer over frames to TO (an object, or the point X Y) and lets go there
-                    var item = FindActive(a[1]);
+                    // presses on FROM's UI item, moves the pointer over frames to TO (an object, or the point X Y) and lets go there;
+                    // a tap lets go where it pressed: a click
+                    bool tap = a[0] == "tap";
+                    var name = tap ? string.Join(" ", a.Skip(1)) : a[1];
+                    var item = FindActive(name);
                     var ui = item == null ? null : item.GetComponent<tk2dUIItem>();
-                    var to = a.Length == 3 ? FindActive(a[2]) : null;
-                    if (ui == null) Console.WriteLine("no active UI item " + a[1]);
+                    var to = tap ? item : a.Length == 3 ? FindActive(a[2]) : null;
+                    if (ui == null) Console.WriteLine("no active UI item " + name);
                     else if (a.Length == 3 && to == null) Console.WriteLine("no active object " + a[2]);
                     else {
                         Vector3 from = item.transform.position;
@@ -84,8 +81,10 @@ namespace Host {
                         Input.mousePosition = Camera.main.WorldToScreenPoint(from);
                         Input.SimulateMouseButton(true); ui.SimulateDown();
                         EngineHost.Frame();
-                        for (int i = 1; i <= 10; i++) { Input.mousePosition = Camera.main.WorldToScreenPoint(Vector3.Lerp(from, end, i / 10f)); EngineHost.Frame(); }
-                        Input.SimulateMouseButton(false); ui.SimulateUp(false);
+                        for (int i = 1; !tap && i <= 10; i++) { Input.mousePosition = Camera.main.WorldToScreenPoint(Vector3.Lerp(from, end, i / 10f)); EngineHost.Frame(); }
+                        Input.SimulateMouseButton(false);
+                        if (tap) EngineHost.Frame();   // the click comes a frame after the release, so what it opens is not closed by that release
+                        ui.SimulateUp(tap);
                         EngineHost.Frame();
                     }
                     break;

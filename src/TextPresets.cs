@@ -555,6 +555,7 @@ public static class TextPresets
 	//______Garage Slot _____
 	public static readonly string GARAGE_SLOT_SAVE_HEADER = "GARAGE_SLOT_SAVE_HEADER";
 	public static readonly string GARAGE_SLOT_SAVE_MESSAGE = "GARAGE_SLOT_SAVE_MESSAGE";
+	public static readonly string GARAGE_SLOT_BUY_MESSAGE = "GARAGE_SLOT_BUY_MESSAGE";
 	public static readonly string GARAGE_SLOT_LOAD_HEADER = "GARAGE_SLOT_LOAD_HEADER";
 	public static readonly string GARAGE_SLOT_LOAD_Message = "GARAGE_SLOT_LOAD_Message";
 

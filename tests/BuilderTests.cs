@@ -86,13 +86,16 @@ namespace Tests {
             Assert.Equal(0, PlayerPrefs.GetInt("GarageSlotState1"));
             Command("key Escape");
             RC.Currency.CurrencyManager.GetCurrency(RC.Currency.CurrencyType.COINS).SetBalance(2000);
-            Command("tap slot1/btnSave"); Command("tap btnYes");
+            Command("tap slot1/btnSave"); Assert.Contains("Price: 1 500", Screen()); Command("tap btnYes");
             Assert.Equal(500, Coins);
             Assert.Equal(1, PlayerPrefs.GetInt("GarageSlotState1"));
             Assert.True(PlayerPrefs.HasKey("GarageSlotRover1"));
+            // saving into the bought slot and loading charge nothing and name no price
+            Command("tap slot1/btnSave"); Assert.DoesNotContain("Price", Screen()); Command("tap btnYes");
+            Assert.Equal(500, Coins);
             // cleared, then loaded from the slot: the Game scene reloads and the builder is rebuilt from it
             Command("key Escape"); Command("tap BtnClear"); Command("tap btnYes");
-            Command("tap BtnGarage"); Command("wait 1"); Command("tap slot1/btnLoad"); Command("tap btnYes"); Command("wait 3");
+            Command("tap BtnGarage"); Command("wait 1"); Command("tap slot1/btnLoad"); Assert.DoesNotContain("Price", Screen()); Command("tap btnYes"); Command("wait 3");
             Assert.Equal(CoreDataShop.PartType.wheel_base, Find<RoverDataModel>().GetPartSlot(0, 4).CurrentPartType);
             Assert.False(SceneSwitcher.CrossFadeActive);
             Assert.Empty(Errors);

@@ -53,6 +53,7 @@ namespace Tests {
         public void VideoRefuelsOrPaysCoins(CoreData.GameState ending) {
             EndAfterCheckpoint(ending);
             long before = Coins;
+            Assert.Contains(ending == CoreData.GameState.fuelEmpty ? "Refuel the rover" : CoreData.GetVideoViewBonus() + " Get free coins", Screen());
             Command("tap btnWatchVideo"); Command("wait 1");
             if (ending == CoreData.GameState.fuelEmpty) {
                 Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);

@@ -42,6 +42,8 @@ namespace Tests {
             Do("tap btnUpgrade");
             Assert.Equal(1, GamePartData.GetPartLevel(CoreDataShop.PartType.wheel_roller));
             Assert.True(Coins < 5000);
+            Do("tap BtnPartSlot_0_0/uiItemSlot");   // a tap outside the upgrade menu closes it
+            Assert.Null(Active<UpgradeMenuSplash>(u => true));
             Assert.Empty(Errors);
         }
 

@@ -55,6 +55,16 @@ namespace Tests {
                 Assert.Equal(Served("game_coins_in_box"), CoreDataShop.CoinsInDropBox);
                 Assert.Equal(Served("dc_maxlives"), CoreData.GameModes.Moon.Data.MaxAttempts);
                 Assert.Equal(Served("game_roulette_max_free_spins"), MiniGames.MaxCountOfSpins);
+
+                // back from a background past the alarm after a download (a new session): asked again at once
+                Environment.SetEnvironmentVariable("GAME_SERVER", server);
+                CoreDataConfigManager.ConfigWasLoaded = true;
+                GlobalTimeCounter.AddNewAlarm("CanLoadedNewConfig", 0f);
+                UnityEngine.EngineHost.Pause(true);
+                UnityEngine.PlayerPrefs.SetInt("Analytics.sessionCount", UnityEngine.PlayerPrefs.GetInt("Analytics.sessionCount") + 1);
+                applied = null;
+                UnityEngine.EngineHost.Pause(false);
+                Assert.True(FreshProcess.RunUntil(() => applied != null));
             } finally {
                 CoreDataConfigManager.LoadingConfigWasComplete -= done;
                 Environment.SetEnvironmentVariable("GAME_SERVER", server);

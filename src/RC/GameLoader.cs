@@ -44,6 +44,9 @@ namespace RC
             else if (wentToBackground)
             {
                 wentToBackground = false;
+                // the alarm that ran out in the background fires only in the next LateUpdate: it allows this download already
+                if (GlobalTimeCounter.AlarmIsActive("CanLoadedNewConfig") && GlobalTimeCounter.GetLeftTime("CanLoadedNewConfig") <= 0)
+                    CoreDataConfigManager.ConfigWasLoaded = false;
                 CoreDataConfigManager.LoadParametrs();
             }
         }

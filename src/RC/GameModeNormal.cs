@@ -170,7 +170,8 @@ namespace RC
             List<string> hints = CoreData.gameState == CoreData.GameState.fuelEmpty
                 ? TextPresets.HintForEndLevel_Fuel : TextPresets.HintForEndLevel_Pilotdown;
             failureReason.text = TextPresets.Get(hints[UnityEngine.Random.Range(0, hints.Count)]);
-            freeCoins.text = CoreData.GetVideoViewBonus() + " " + TextPresets.Get(TextPresets.GET_FREE_COINS);
+            freeCoins.text = CoreData.gameState == CoreData.GameState.fuelEmpty ? TextPresets.Get(TextPresets.REFUEL_THE_ROVER)
+                : CoreData.GetVideoViewBonus() + " " + TextPresets.Get(TextPresets.GET_FREE_COINS);
         }
 
         public override void SplashLevelEndedSetUI(LevelEndedUIElements ui)

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUIScrollableArea, tk2dUIMask): a button raises its events when tapped
-// (SimulateTap, used by the host's `tap`) or pressed and let go (SimulateDown/SimulateUp: `drag`, `hold`); a scrollable
+// (SimulateTap, used by tests) or pressed and let go (SimulateDown/SimulateUp: `tap`, `drag`, `hold`); a scrollable
 // area keeps Value/lengths, moves its content and raises OnScroll.
 using System;
 using UnityEngine;

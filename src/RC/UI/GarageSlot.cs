@@ -9,8 +9,8 @@ namespace RC.UI
     /// One garage slot that keeps a rover layout. The slot is bought once, at the price
     /// GarageController hands in, the first time a rover is saved to it; the bought state is the
     /// synced PlayerPrefs key "GarageSlotState{N}". Saving and loading both ask first in the
-    /// garage's yes/no box. Loading replaces the rover in the builder and reloads the Game scene so
-    /// the builder is rebuilt from it.
+    /// garage's yes/no box, which names the price only when the save buys the slot. Loading
+    /// replaces the rover in the builder and reloads the Game scene so the builder is rebuilt from it.
     /// </summary>
     public class GarageSlot : MonoBehaviour
     {
@@ -62,7 +62,7 @@ namespace RC.UI
 
         private void saveClick(object sender)
         {
-            ask(TextPresets.GARAGE_SLOT_SAVE_HEADER, TextPresets.GARAGE_SLOT_SAVE_MESSAGE, save);
+            ask(TextPresets.GARAGE_SLOT_SAVE_HEADER, isBought ? TextPresets.GARAGE_SLOT_SAVE_MESSAGE : TextPresets.GARAGE_SLOT_BUY_MESSAGE, save);
         }
 
         private void loadClick(object sender)
