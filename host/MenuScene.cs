@@ -235,7 +235,8 @@ namespace Host {
             "DailyChallengeOffer", "HalloweenEventOffer", "HalloweenIsOverOffer", "GetCandyOffer", "HalloweenGift",
             "SplashADSMessage", "TrophyTskNotification", "SplashCoinsShop", "SplashDevMenu",
             "SplashEquipmentShop", "SplashGiveGift", "SplashHelp", "SplashLevelEnded", "SplashLockScreen",
-            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies", "SplashCouponReward" };
+            "SplashPartsShop", "SplashPause", "SplashSpecialEventInfo", "SplashTrophies", "SplashCouponReward", "SplashTrophiesComplete",
+            "SplashUpdateScreen" };
 
         static void MenuSplashes(SplashController controller) {
             // the category tiles are clones of this one; a tile is clicked through its own tk2dUIItem
@@ -251,6 +252,7 @@ namespace Host {
             }
             Set(controller.splashSwitchLanguage, "languages", options);
             controller.splashMessageBox.hidePrevious = false;   // a dialog box leaves the splash under it open
+            controller.halloweenGift.gameObject.AddComponent<DOEOpeningClosing>();   // it opens and closes itself (the second gift opens when the first closes)
             foreach (var f in typeof(SplashController).GetFields()) {
                 var splash = f.GetValue(controller) as RC.SplashBase;
                 if (splash == null) continue;

@@ -82,6 +82,8 @@ namespace Tests {
             Assert.Contains(611, CoreDataShop.ListPurchasedEquipmentId);
             Assert.Contains(612, CoreDataShop.ListPurchasedEquipmentId);
             Assert.Equal("HalloweenGift", Top);
+            Do("tap okBtn", "wait 1");   // OK closes the first gift and opens the second
+            Assert.Contains("Halloween cockpit", Screen);
             Assert.False(UnityEngine.PlayerPrefs.HasKey("Halloween2016CanTakeGifts"));
             Assert.Empty(Errors);
         }

@@ -9,7 +9,7 @@ namespace Tests {
         BaseLoot StartWith(BaseLoot.LootType type) {
             Host.Scenes.Register();
             var level = typeof(Host.Scenes).GetMethod("LevelScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            UnityEngine.EngineHost.RegisterScene(3, "Lvl_1", () => { level.Invoke(null, new object[] { true, false }); Find<Loot>().lootType = type; });
+            UnityEngine.EngineHost.RegisterScene(3, "Lvl_1", () => { level.Invoke(null, new object[] { true, false, 100f }); Find<Loot>().lootType = type; });
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
             UnityEngine.EngineHost.Run(12);
             CloseTutorials();

@@ -26,6 +26,8 @@ namespace Tests {
         [Fact]
         public void ProfileIsUploadedAndMergedOnASecondDevice() {
             CurrencyManager.SetMoney(900, CurrencyType.COINS);
+            CoreData.AllLevel[2] = new LevelData(2, true) { RecordTimePoint = { 12.5 } };   // Mars raced here (its record times)
+            CoreDataSaver.SaveLevelByID(2);
             StartGame(1);
             // profile_check answers "sync": the profile is uploaded and the server's sync id kept
             Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
@@ -40,9 +42,12 @@ namespace Tests {
                 PlayerPrefs.SetInt("splashTutorial_2", 1);
                 PlayerPrefs.SetInt("totalCountOfRace", 1);
                 CurrencyManager.SetMoney(200, CurrencyType.COINS);
+                CoreData.AllLevel[2] = new LevelData(2, true);   // Mars bought and never raced here
+                CoreDataSaver.SaveLevelByID(2);
                 StartGame(1);
                 Assert.True(FreshProcess.RunUntil(() => CoreDataSync.service_lastSyncID > 0));
                 Assert.Equal(900, Coins);
+                Assert.Equal(new[] { 12.5 }, CoreData.AllLevel[2].RecordTimePoint);   // an empty list keeps the server's times
             } finally {
                 again.Stop();
                 Environment.SetEnvironmentVariable("GAME_SERVER", url);

@@ -27,6 +27,10 @@ namespace Tests {
             Assert.Equal(TrophyData.TrophyState.EMPTY, dino.State);
             Assert.Contains(717, CoreDataShop.ListPurchasedEquipmentId);
             Assert.Contains(733, CoreDataShop.ListPurchasedEquipmentId);
+            // a distance task: Titan's course is long enough for 600 m
+            Coins = 21000;
+            Do("key Escape", "wait 1", "tap Planets", "wait 1", "tap Titan/buyButton", "wait 1", "tap Titan", "wait 2", "tap BtnPlay", "wait 1", "move cabin(Clone) 1250 2", "wait 1");
+            Assert.Equal(BaseTrophyTask.TrophyTaskState.COMPLETE, CoreDataShop.AllTrophyTask[CoreDataShop.TrophyTask.SET_M_600_TITAN].State);
             Assert.Empty(Errors);
         }
     }

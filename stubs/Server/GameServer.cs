@@ -250,12 +250,13 @@ namespace StandIn
         }
 
         // Key prefixes of the profile say how two copies combine: repold_ keeps the server's, service_/unique_ take the
-        // device's, set_ lists are united, other numbers (repmax_, acc_, ...) keep the larger, maps merge key by key.
+        // device's (an empty unique_ list keeps the server's), set_ lists are united, other numbers (repmax_, acc_, ...)
+        // keep the larger, maps merge key by key.
         static JToken Merge(string key, JToken old, JToken now)
         {
             if (old == null || old.Type == JTokenType.Null) return now == null ? null : now.DeepClone();
             if (now == null || now.Type == JTokenType.Null) return old.DeepClone();
-            if (key.StartsWith("repold_")) return old.DeepClone();
+            if (key.StartsWith("repold_") || (key.StartsWith("unique_") && now is JArray && !now.HasValues)) return old.DeepClone();
             if (key.StartsWith("service_") || key.StartsWith("unique_")) return now.DeepClone();
             if (old is JObject && now is JObject)
             {
