@@ -1,11 +1,10 @@
 using DG.Tweening;
 using RC;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 namespace Tests {
-    public class AnimationTests : ServiceTest {
+    public class AnimationTests : MenuTest {
         // a half-second move up by 100, kept after it ends, as the splash prefabs set it (on an object not yet started)
         static DOEAnimation Move(string name) {
             var go = new GameObject(name);
@@ -21,37 +20,24 @@ namespace Tests {
 
         static float Y(Component c) { return c.transform.localPosition.y; }
 
+        // a page plane opens and closes through the DOEAnimation its prefab wires: opening scales it up from nothing,
+        // closing plays that backwards and hides the plane at the end
         [Fact]
-        public void SplashOpensAndClosesThroughItsAnimations() {
-            StartGame(13);    // the start settles in its scene, where the splash stays
-            CoreDataOptions.GameTimeScale = 1;
-            var anim = Move("SplashCouponReward");
-            var go = anim.gameObject;
-            var openClose = go.AddComponent<DOEOpeningClosing>();
-            ((UnityEvent)Get(openClose, "OnOpen")).AddPersistentCall(anim, "DOERestart");
-            ((UnityEvent)Get(openClose, "OnClose")).AddPersistentCall(anim, "DOEPlayBackwards");
-            var splash = go.AddComponent<SplashCouponReward>();
-            go.SetActive(true);
-            Assert.False(go.activeSelf);
-            int ends = 0;
-            openClose.OnComplete += () => ends++;
-            splash.show_thisIsServiceMethod();
-            EngineHost.Run(0.25f);
-            Assert.True(go.activeSelf);
-            Assert.InRange(Y(go.transform), 1, 99);
-            Assert.Equal(0, ends);
-            EngineHost.Run(0.3f);
-            Assert.Equal(100, Y(go.transform), 3);
-            Assert.Equal(1, ends);
-            // closing plays it back and hides the splash at the end
-            splash.hide_thisIsServiceMethod();
-            EngineHost.Run(0.25f);
-            Assert.True(go.activeSelf);
-            Assert.InRange(Y(go.transform), 1, 99);
-            EngineHost.Run(0.3f);
-            Assert.False(go.activeSelf);
-            Assert.Equal(0, Y(go.transform), 3);
-            Assert.Equal(2, ends);
+        public void PagePlaneOpensAndClosesThroughItsAnimation() {
+            StartMenu();
+            Do("key Escape", "tap Planets", "wait 0.2");
+            var earth = Active<TORDATOR.PlanetsPlane>(p => p.name == "Earth");
+            Assert.InRange(earth.transform.localScale.x, 0.01f, 0.99f);
+            Do("wait 1");
+            Assert.Equal(1, earth.transform.localScale.x, 3);
+            Do("key Escape", "wait 0.1");
+            float closing = earth.transform.localScale.x;
+            Do("wait 0.05");
+            Assert.True(earth.gameObject.activeSelf);
+            Assert.InRange(earth.transform.localScale.x, 0.01f, closing - 0.01f);   // shrinking back to nothing
+            Do("wait 0.3");
+            Assert.False(earth.gameObject.activeSelf);
+            Assert.Empty(Errors);
         }
 
         [Fact]

@@ -19,6 +19,9 @@ namespace Tests {
             Do("tap Level 0", "wait 2");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.NotNull(UnityEngine.EngineHost.Find("LivesBarOfUIElement/life2"));   // three lives shown in the builder
+            moon.Attempts = 2;   // a life spent: its icon goes
+            Assert.Null(UnityEngine.EngineHost.Find("LivesBarOfUIElement/life2"));
+            Assert.NotNull(UnityEngine.EngineHost.Find("LivesBarOfUIElement/life1"));
             Assert.Equal(1, ((GameModeChallenges)CoreData.gameMode).ChallengeId);
             moon.Attempts = 0;
             Coins = 1000;

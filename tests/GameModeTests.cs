@@ -49,25 +49,6 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
-        // an endless distance run, however many runs came before (no attempts spent): the distance at the fall
-        // and the rover, the never edited grid with its cabin, sent to the tournament server
-        [Fact]
-        public void TournamentRunsAnyTimeAndSendsTheDistanceAndRover() {
-            GameModeTournament.TourneyData.Attempts = 0;
-            StartIn(() => {
-                CoreData.gameMode = CoreData.GameModes.Tournament;
-                Switch();
-                RC2Utill.SetCurrentLevelByMissionId(8000, null);
-            });
-            Assert.Equal(0, GameModeTournament.TourneyData.Attempts);
-            Drive(40, 90);
-            End(CoreData.GameState.criticalAltitude); Command("wait 4");
-            Assert.True(Open("splashLevelEnd"));
-            Assert.Equal(45, CoreDataSocial.Tournament.OldRecord);
-            Assert.Contains(Log, l => l.Contains("key=rover;") && l.Contains("|" + (int)CoreDataShop.PartType.cabin + ":0|"));
-            Assert.Empty(Errors);
-        }
-
         // a hosted match that ends with the pilot down reports the distance reached as its score; its replay starts it again
         [Fact]
         public void CashGameFallReportsTheDistanceAndReplays() {

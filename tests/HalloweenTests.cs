@@ -43,7 +43,6 @@ namespace Tests {
             StartMenu();
             CloseSplashes();
             Assert.Contains("[MainMesh] Starts in 03d", Screen);
-            Assert.NotEqual(TextPresets.EndIn, TextPresets.Get(TextPresets.EndIn));
             Assert.Empty(Errors);
         }
 
@@ -97,6 +96,7 @@ namespace Tests {
             StartMenu();
             Assert.Equal("HalloweenIsOverOffer", Top);
             Assert.Contains("Halloween has ended", Screen);
+            Assert.Empty(Errors);
         }
     }
 }

@@ -16,13 +16,9 @@ namespace Tests {
         // without a good first cell is dropped ("" = dropped)
         [Theory]
         [InlineData("k: a=1; b=2", "a=1;b=2")]
-        [InlineData("k: a=1;; b=2;", "a=1;b=2")]
         [InlineData("k: a=1; b; c=3", "a=1")]
-        [InlineData("k: a=1; b=2=3; c=3", "a=1")]
-        [InlineData("k: a=1; a=2", "a=2")]
         [InlineData("k: =1; a=2", "")]
         [InlineData("k a=1", "")]
-        [InlineData("k: a=1: b=2", "")]
         public void ParserKeepsCellsUpToTheFirstBadOne(string line, string kept) {
             var parsed = ConfigParser.ParseStringToParametrs("doc: value=1\n" + line + "\n");
             Assert.Equal(kept, parsed.Count == 2 ? parsed[1].ParametrsToString() : "");

@@ -56,19 +56,21 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
-        // a part or an outfit won and left unclaimed is the same prize after a restart; a part sold only in packs is
-        // never a prize (with every part sold for coins owned, the new-part sector has none and is not drawn)
+        // a part or an outfit won and left unclaimed is the same prize after a restart (kept as one no draw gives, the
+        // cabin or the Bigfoot cockpit, so a prize drawn again shows); a part sold only in packs is never a prize
+        // (with every part sold for coins owned, the new-part sector has none and is not drawn)
         [Fact]
         public void PartAndOutfitPrizesSurviveARestartAndPackPartsAreNone() {
-            foreach (int sector in new[] { 4, 11 }) {   // the host's NewPart and Clothes sectors
-                OpenRoulette(1, sector);
+            // the host's NewPart and Clothes sectors
+            foreach (var won in new[] { (4, (int)CoreDataShop.PartType.cabin, "Cabin"), (11, 556, "Bigfoot cockpit") }) {
+                OpenRoulette(1, won.Item1);
                 Do("tap lever", "wait 6");
-                string prize = Find<RouletteResult>().titleText.text;
+                PlayerPrefs.SetInt("RouletteCurrentSectorPrize", won.Item2);
                 FreshProcess.Restart();
                 StartMenu();
                 CloseSplashes();
                 Do("tap Minigames", "wait 2");
-                Assert.Equal(prize, Find<RouletteResult>().titleText.text);
+                Assert.Equal(won.Item3, Find<RouletteResult>().titleText.text);
                 Do("tap okBtn", "wait 1");
                 FreshProcess.Restart();
             }

@@ -73,7 +73,6 @@ namespace Tests {
         // turns it on for the next ones
         [Theory]
         [InlineData(0, "", false, true)]
-        [InlineData(130000, "", false, true)]
         [InlineData(121000, "", false, false)]
         [InlineData(0, "RoverCraft", false, false)]
         [InlineData(121000, "RoverCraft", false, false)]

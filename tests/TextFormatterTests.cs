@@ -2,11 +2,10 @@ using Xunit;
 
 namespace Tests {
     public class TextFormatterTests : GameTest {
-        // saved records and config floats are read with either decimal mark
-        [Theory]
-        [InlineData("512,5", 512.5f)]
-        public void FloatsParseWithEitherDecimalMark(string text, float value) {
-            Assert.Equal(value, TextFormatter.ConvertStringToFloat(text));
+        // saved records and config floats are read with a comma for the decimal mark too
+        [Fact]
+        public void FloatsParseWithACommaDecimalMark() {
+            Assert.Equal(512.5f, TextFormatter.ConvertStringToFloat("512,5"));
         }
 
         // timers show the two largest units
