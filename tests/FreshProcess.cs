@@ -35,6 +35,7 @@ namespace Tests {
             GlobalTimeCounter.ClearAllAlarms();
             GlobalTimeCounter.OnApplicationActive = state => { };   // (no listener of an earlier run hears the first show)
             CoreData.gameState = CoreData.GameState.mainMenu;
+            Set(typeof(CoreData), "currentLevel", null);   // (the video bonus reads the last level's coins)
             // the mode a race left (tournament, daily: not savable) and the daily level count read from the scene table
             Set(typeof(CoreData), "gameModeCache", CoreData.GameModes.None);
             Set(typeof(GameModeDaily), "countOfLevels", -1);
