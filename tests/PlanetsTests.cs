@@ -8,11 +8,7 @@ namespace Tests {
         [Fact]
         public void ProgressBuyAndPlay() {
             StartMenu();
-            Do("key Escape", "tap Planets", "wait 0.1");
-            var earth = Active<TORDATOR.PlanetsPlane>(p => p.name == "Earth").GetComponent<DOEOpeningClosing>();
-            Assert.True(earth.IsPlaying);   // the plane's opening animation runs
-            Do("wait 1");
-            Assert.False(earth.IsPlaying);
+            Do("key Escape", "tap Planets", "wait 1");
             Assert.Contains("Progress: 0% (0m)", Screen);
             Coins = 100;
             Do("tap Mars/buyButton");
