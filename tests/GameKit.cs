@@ -8,18 +8,13 @@ namespace Tests {
     public abstract class RaceTest : FreshGameTest {
         readonly string player = System.Environment.GetEnvironmentVariable("GAME_PLAYER_ID");
 
-        protected readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
-        void Keep(string message, string stack, LogType type) { Log.Add(message); }
-
         protected RaceTest() {
-            Application.logMessageReceived += Keep;
             // a new account on the sync server each test, so no earlier profile is merged in
             System.Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "g" + System.Guid.NewGuid().ToString("N"));
             CoreDataSocial.AdVideoCheckpointProb = 50;
         }
 
         public override void Dispose() {
-            Application.logMessageReceived -= Keep;
             System.Environment.SetEnvironmentVariable("GAME_PLAYER_ID", player);
             base.Dispose();
         }

@@ -12,6 +12,7 @@ namespace Tests {
     public abstract class GameTest : IDisposable {
         static StandIn.GameServer server;
         protected readonly List<string> Errors = new List<string>();
+        protected readonly List<string> Log = new List<string>();   // the game's own log lines
         readonly string folder;
 
         protected GameTest() {
@@ -41,6 +42,7 @@ namespace Tests {
         }
 
         void Collect(string message, string stack, LogType type) {
+            Log.Add(message);
             if (type == LogType.Exception) Errors.Add(message);
         }
 

@@ -5,16 +5,9 @@ using System.Reflection;
 using UnityEngine;
 
 namespace Tests {
-    // Base of the service tests: the game's own log lines, and private fields by name.
+    // Base of the service tests: a search of the game's log lines, and private fields by name.
     public abstract class ServiceTest : GameTest {
-        protected readonly List<string> Log = new List<string>();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-        protected ServiceTest() {
-            Application.logMessageReceived += Keep;
-        }
-        void Keep(string message, string stack, LogType type) { Log.Add(message); }
-        public override void Dispose() { Application.logMessageReceived -= Keep; base.Dispose(); }
 
         protected bool Logged(string part) { return Log.Any(l => l.Contains(part)); }
 

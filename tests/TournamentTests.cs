@@ -23,18 +23,14 @@ namespace Tests {
             Do("tap playButton", "wait 3");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.IsType<GameModeTournament>(CoreData.gameMode);
-            var sent = new System.Collections.Generic.List<string>();
-            UnityEngine.Application.LogCallback keep = (message, stack, type) => sent.Add(message);
-            UnityEngine.Application.logMessageReceived += keep;
             Do("tap BtnPlay", "wait 1", "move cabin(Clone) 60 2", "wait 1");
             CoreData.CurrentLevel.energy = 0.1f;   // runs out of energy: a tournament run ends by failing
             Do("wait 3");
             CloseSplashes();
             Do("wait 4");
             Assert.Equal(30, CoreDataSocial.Tournament.OldRecord);
-            UnityEngine.Application.logMessageReceived -= keep;
             // the rover sent with the result: the never edited grid with its cabin
-            Assert.Contains(sent, l => l.Contains("key=rover;") && l.Contains("|" + (int)CoreDataShop.PartType.cabin + ":0|"));
+            Assert.Contains(Log, l => l.Contains("key=rover;") && l.Contains("|" + (int)CoreDataShop.PartType.cabin + ":0|"));
             CoreDataSocial.Tournament.isDataLoaded = false;
             SyncManager.GetTournamentData();
             Assert.True(FreshProcess.RunUntil(() => CoreDataSocial.Tournament.isDataLoaded));
