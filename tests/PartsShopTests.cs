@@ -1,3 +1,4 @@
+using System.Linq;
 using RC;
 using RC.RoverPart;
 using RC.UI;
@@ -24,6 +25,8 @@ namespace Tests {
             TapIn(Active<PlaneGetEquipment>(c => c.partType == CoreDataShop.PartType.wheel_roller), "button");
             Assert.Equal(750, Coins);
             Assert.Equal(owned + 1, GamePartData.GetCountOfPart(CoreDataShop.PartType.wheel_roller));
+            TapIn(Active<PlaneGetEquipment>(c => c.partType == CoreDataShop.PartType.wheel_roller), "btnViewInfo");   // the info side: the part's properties
+            Assert.Equal(30, Durability(Active<PlaneGetEquipment>(c => c.partType == CoreDataShop.PartType.wheel_roller)));
             Do("key Escape");
             Category(PlaneGetEquipment.PlaneCategory.clothes);
             Assert.Equal("SplashEquipmentShop", Top);
@@ -39,13 +42,19 @@ namespace Tests {
             Assert.Equal(0, GamePartData.GetPartLevel(CoreDataShop.PartType.wheel_roller));
             Coins = 5000;
             TapIn(Active<BtnPart>(b => b.CurrentPartType == CoreDataShop.PartType.wheel_roller));   // the builder's palette: upgrade menu
+            Assert.Equal(30, Durability(Active<UpgradeMenuSplash>(u => true)));
+            Assert.Contains("[upgradeMesh] +2", Screen);
             Do("tap btnUpgrade");
             Assert.Equal(1, GamePartData.GetPartLevel(CoreDataShop.PartType.wheel_roller));
+            Assert.Equal(32, Durability(Active<UpgradeMenuSplash>(u => true)));   // the value shown has risen
             Assert.True(Coins < 5000);
             Do("tap BtnPartSlot_0_0/uiItemSlot");   // a tap outside the upgrade menu closes it
             Assert.Null(Active<UpgradeMenuSplash>(u => true));
             Assert.Empty(Errors);
         }
+
+        // the first property row's value (a wheel's durability), on a card's info side or in the upgrade menu
+        static int Durability(UnityEngine.Component c) { return int.Parse(c.GetComponentsInChildren<tk2dTextMesh>().First(m => m.name == "valueMesh").text); }
 
         static void Category(PlaneGetEquipment.PlaneCategory category) { TapIn(Active<PlaneShopCategory>(p => p.category == category)); }
     }
