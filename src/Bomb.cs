@@ -87,7 +87,7 @@ public class Bomb : MonoBehaviour
             {
                 // Force is scaled by mass so every body gets the same acceleration regardless of
                 // weight.
-                hitColliders[i].attachedRigidbody.AddRelativeForce(forceVector * hitColliders[i].attachedRigidbody.mass * 4500);
+                hitColliders[i].attachedRigidbody.AddForce(forceVector * hitColliders[i].attachedRigidbody.mass * 4500);
             }
         }
     }

@@ -24,10 +24,9 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
 
-        public void AddRelativeForce(Vector3 force)
+        public void AddForce(Vector3 force)
         {
-            var f = transform.rotation * force;
-            velocity += f * (Time.fixedDeltaTime / mass);
+            velocity += force * (Time.fixedDeltaTime / mass);
         }
     }
 
