@@ -323,13 +323,13 @@ public class CarBlackBox : MonoBehaviour
             if (flightTimeRegardDelay >= flyRewardDelayStatic)
             {
                 // Keeps the longest single flight as the level's flightTime. The running total
-                // adds that best value rather than this flight's length.
+                // adds this flight's length.
                 CoreData.CurrentLevel.flightTime =
                     (CoreData.CurrentLevel.flightTime <= flightTimeRegardDelay)
                         ? flightTimeRegardDelay
                         : CoreData.CurrentLevel.flightTime;
 				
-                CoreData.CurrentLevel.totalFlyTime += CoreData.CurrentLevel.flightTime;
+                CoreData.CurrentLevel.totalFlyTime += flightTimeRegardDelay;
             }
             startFlightTime = 0f;
         }
