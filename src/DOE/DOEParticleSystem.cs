@@ -50,9 +50,9 @@ namespace DOE
 
 		public void DOEPlay()
 		{
-			// A first play does not go through TryRun, so only a play that is already running
-			// restarts the completion timer.
-			if (controller.IsPlaying && !controller.TryRun())
+			// Every play goes through TryRun, so the controller tracks the run and its
+			// completion timer.
+			if (!controller.TryRun())
 				return;
 
 			foreach (var item in tweens)
