@@ -93,9 +93,9 @@ public class DOEAnimation : DOTweenAnimation, DOEExecutable
 
     public void DOEPlay()
     {
-        // Plays at once when idle; while the controller is playing, tryRun decides whether to play
-        // again.
-        if (!controller.IsPlaying || tryRun())
+        // tryRun records playback with the controller and decides whether to play, also while the
+        // controller is already playing.
+        if (tryRun())
             tween.Play();
     }
 
