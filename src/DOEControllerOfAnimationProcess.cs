@@ -39,6 +39,7 @@ public class DOEControllerOfAnimationProcess<T> where T : MonoBehaviour, DOEExec
 
 		// A new Source while a run is active releases the old manager first, so the old manager's
 		// playing count drops by one instead of waiting forever.
+		var previous = manager;
 		if (manager != executable.Source && manager != null)
 			manager.ManagerOfDOEExecutableChanged(executable);
 		manager = executable.Source;
@@ -46,12 +47,14 @@ public class DOEControllerOfAnimationProcess<T> where T : MonoBehaviour, DOEExec
 		// Source again.
 		executable.Source = null;
 		// A second run while one is already playing restarts the wait without calling DOEStarted
-		// again, so each manager counts one start for each stop.
+		// again on the same manager, so each manager counts one start for each stop.
 		if (isPlaying)
 		{
+			if (manager != previous && manager != null)
+				manager.DOEStarted(executable);
 			if (coroutine != null)
 				executable.StopCoroutine(coroutine);
-			coroutine = executable.StartCoroutine(onComplateCoroutine(Time.time - startCoroutine));
+			coroutine = executable.StartCoroutine(onComplateCoroutine(Duration()));
 			return true;
 		}
 
