@@ -61,6 +61,10 @@ public class DOEExecutor : DOEAbstractManager,DOEExecutable
         countOfPlayingDOECache--;
         if (countOfPlayingDOECache == 0)
         {
+            var parent = manager;
+            manager = null;
+            if (parent != null)
+                parent.DOEStoped(this);
             OnComplete();
         }
     }
