@@ -184,6 +184,7 @@ public class GameController : MonoBehaviour
     }
 
     private float altitudeTimer;
+    private Coroutine gameSateChangeCoroutine;
     /// <summary>
     /// Empty default delegates let these actions be invoked without a null check.
     /// </summary>
@@ -563,12 +564,15 @@ public class GameController : MonoBehaviour
     {
         // Any pending state handler is stopped first, so only one state change is in flight at a
         // time.
-        StopCoroutine("gameSateChange");
+        if (gameSateChangeCoroutine != null)
+        {
+            StopCoroutine(gameSateChangeCoroutine);
+        }
         // Unity cannot start a coroutine on an inactive object, so the state handler is only
         // restarted while this object is active.
         if (gameObject.activeSelf)
         {
-            StartCoroutine("gameSateChange");
+            gameSateChange();
         }
     }
 
@@ -735,7 +739,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void gameSateChange()
     {
-        StartCoroutine(IEgameSateChange());
+        gameSateChangeCoroutine = StartCoroutine(IEgameSateChange());
     }
 
     /// <summary>
