@@ -148,7 +148,7 @@ namespace RC.ActionObjects
         {
             // Detects the endpoints being moved, e.g. in the editor, which restarts the cycle from
             // the new start.
-            if (serviceObjects.StartPoint.position != startPosition || serviceObjects.EndPoint.position != endPosition)
+            if (!ServiceObjectsCanMove && (serviceObjects.StartPoint.position != startPosition || serviceObjects.EndPoint.position != endPosition))
             {
                 if (ServiceObjectsPositionChanged != null)
                 {
