@@ -134,7 +134,7 @@ namespace RC.CarElement
             yield return null;
 
             // Indices line up with PartJoints only as they were when SavePartJoints ran, which
-            // skipped null joints.
+            // kept a null entry for each null joint.
             for (int i = 0; i < Rigidbody2DCache.Count; i++)
             {
                 if (part.Connector.PartJoints[i] == null)
@@ -221,6 +221,11 @@ namespace RC.CarElement
                 {
                     Rigidbody2DCache.Add(joint.GetComponent<Rigidbody2D>());
                     ConnectedbodyCache.Add( joint.connectedBody);
+                }
+                else
+                {
+                    Rigidbody2DCache.Add(null);
+                    ConnectedbodyCache.Add(null);
                 }
             }
         }
