@@ -29,7 +29,7 @@ namespace RC.CarElement {
             // multi is 1 when velocity is horizontal (90 degrees from up) and 0 when it points
             // straight up or down.
             float multi = 1 - Mathf.Abs(Vector3.Angle(Vector3.up, thisRigidbody.velocity) / 180 - 0.5f) * 2;
-            thisRigidbody.AddRelativeForce(-thisRigidbody.transform.up * multi * properties.Properties.LiftCoefficient);
+            thisRigidbody.AddForce(-thisRigidbody.transform.up * multi * properties.Properties.LiftCoefficient);
         }
             
     }
