@@ -49,9 +49,9 @@ namespace RC.DataItem
             UpgradePriceCoeff = upgradePriceCoeff;
             CurType = currencyType;
 
-            // Takes prices[0] as given, so the list must hold at least one entry; an empty list
-            // throws ArgumentOutOfRangeException.
-            FirstNotNullPrice = prices[0];
+            // Takes the first non-zero entry, or prices[0] if all are zero, so the list must hold at
+            // least one entry; an empty list throws ArgumentOutOfRangeException.
+            FirstNotNullPrice = FindFirstNotNullPrice(prices);
         }
 
         /// <summary>
@@ -66,7 +66,17 @@ namespace RC.DataItem
             InVersion = gameVersion;
             CurType = currencyType;
 
-            FirstNotNullPrice = prices[0];
+            FirstNotNullPrice = FindFirstNotNullPrice(prices);
+        }
+
+        private static int FindFirstNotNullPrice(List<int> prices)
+        {
+            foreach (int price in prices)
+            {
+                if (price != 0)
+                    return price;
+            }
+            return prices[0];
         }
 
         #region var
