@@ -289,28 +289,25 @@ namespace RC.DataItem
                 GCUserName = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_GCUserNameKey));
                 DeviceID = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_DeviceIDKey));
                 LastSyncData = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_lastSyncData));
-                // A missing key returns null here, and calling ToString on null throws. The catch
-                // below then ends parsing, so this and every later field keep their initial
-                // values: null for unset value fields and empty collections from the field
-                // initializers. Short JSON has no lastSyncId, so reading it always stops at this
-                // line.
-                LastSyncId = CoreDataSync.ConvertToUInt64WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_lastSyncId).ToString());
+                // A missing key returns null here, and Convert.ToString turns it into an empty
+                // string, so parsing goes on to the later fields. Short JSON has no lastSyncId.
+                LastSyncId = CoreDataSync.ConvertToUInt64WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_lastSyncId)));
                 Language = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_language));
                 Country = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_country));
                 IDFA = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_IDFA));
                 PushToken = Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.service_PushToken));
-                TotalGameTime = CoreDataSync.ConvertToUInt64WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_TotalGameTime).ToString());
-                Tutorial1 = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_Tutorial1).ToString());
-                Tutorial2 = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_Tutorial2).ToString());
-                GarageBuyed1 = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed1).ToString());
-                GarageBuyed2 = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed2).ToString());
-                GarageBuyed3 = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed3).ToString());
-                SeqiAP = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_SeqiAPKey).ToString());
-                CountOfStartingGame = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_countOfStartingGameKey).ToString());
-                TotalRaceCount = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_totalCountOfRaceKey).ToString());
-                MoneyiAPCount = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_MoneyiAPCount).ToString());
-                WereGivenSpin = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_WereGivenSpin).ToString());
-                OldTournamentRecord = CoreDataSync.ConvertToInt32WithCheck(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repold_OldTournamentRecord).ToString());
+                TotalGameTime = CoreDataSync.ConvertToUInt64WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_TotalGameTime)));
+                Tutorial1 = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_Tutorial1)));
+                Tutorial2 = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_Tutorial2)));
+                GarageBuyed1 = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed1)));
+                GarageBuyed2 = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed2)));
+                GarageBuyed3 = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_GarageBuyed3)));
+                SeqiAP = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_SeqiAPKey)));
+                CountOfStartingGame = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_countOfStartingGameKey)));
+                TotalRaceCount = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_totalCountOfRaceKey)));
+                MoneyiAPCount = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_MoneyiAPCount)));
+                WereGivenSpin = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repmax_WereGivenSpin)));
+                OldTournamentRecord = CoreDataSync.ConvertToInt32WithCheck(Convert.ToString(getValueJsonDataByKey(ref jsonData, SyncDataPacket.repold_OldTournamentRecord)));
 
                 // parse data
                 AllLevelSyncData = getValueJsonDataByKey(ref jsonData, SyncDataPacket.acc_AllLevelsKey) as Dictionary<string, object>;
@@ -502,8 +499,8 @@ namespace RC.DataItem
         }
 
         /// <summary>
-        /// A packet rebuilt from this output gets empty strings for GVer and the user fields, then
-        /// stops at lastSyncId. That leaves SeqiAP and all progress collections at their defaults.
+        /// A packet rebuilt from this output gets empty strings for GVer and the user fields, and
+        /// default values for the counters this output does not carry.
         /// </summary>
         private Dictionary<string, object> generateShortDictSyncData()
         {
