@@ -1,3 +1,4 @@
+using System.Linq;
 using RC;
 using RC.DataItem;
 using Xunit;
@@ -31,6 +32,19 @@ namespace Tests {
             Coins = 21000;
             Do("key Escape", "wait 1", "tap Planets", "wait 1", "tap Titan/buyButton", "wait 1", "tap Titan", "wait 2", "tap BtnPlay", "wait 1", "move cabin(Clone) 1250 2", "wait 1");
             Assert.Equal(BaseTrophyTask.TrophyTaskState.COMPLETE, CoreDataShop.AllTrophyTask[CoreDataShop.TrophyTask.SET_M_600_TITAN].State);
+            Assert.Empty(Errors);
+        }
+
+        // after a reload (as an applied sync does) a trophy still hears its tasks complete: its last one, tier 1
+        [Fact]
+        public void TasksAreHeardAfterAReload() {
+            StartMenu();
+            TrophyActivityManager.Instance.ReloadData();
+            var dino = CoreDataShop.AllTrophies[559];
+            foreach (var t in dino.TaskList.Skip(1)) CoreDataShop.AllTrophyTask[t].State = BaseTrophyTask.TrophyTaskState.COMPLETE;
+            var moon = CoreData.GameModes.Moon.ChallengeData;
+            for (int i = 0; i < 10; i++) moon.SetStatusOfLevel(i, ChallengeData.ChallengeStatus.COMPLETED);
+            Assert.Equal(TrophyData.TrophyState.COMPLETE, dino.State);
             Assert.Empty(Errors);
         }
     }

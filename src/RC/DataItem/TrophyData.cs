@@ -128,11 +128,12 @@ public class TrophyData : ScriptableObject
 
    public virtual void DisconnectTaskEvents () {
       Debug.Log("Disconnecting task trophy events: " + ID + " name: " + Name);
-      // Only unsubscribes. currentTasks keeps its entries, so a later ConnectToTaskEvents will not
-      // subscribe those tasks again.
+      // Unsubscribes and empties currentTasks, so a later ConnectToTaskEvents subscribes those
+      // tasks again.
       foreach (KeyValuePair<CoreDataShop.TrophyTask, BaseTrophyTask> taskPair in currentTasks) {
          taskPair.Value.StateChangeAction -= taskStateChangeReaction;
       }
+      currentTasks.Clear();
    }
 
    public virtual void GetAllPartsAndEquips () {
