@@ -82,7 +82,7 @@ namespace RC {
 					addedEvents++;
 				}
 				
-			} while(addedEvents <= countEvents);
+			} while(addedEvents < countEvents);
 			
 			return result;
 			
@@ -126,7 +126,7 @@ namespace RC {
 				{
 					for(int eventIDX=0; eventIDX<AllGameEvents.Count-1; eventIDX++)
 					{
-						if(currentTime.Day >= AllGameEvents[eventIDX].DayActivated && currentTime.Day < AllGameEvents[eventIDX+1].DayActivated)
+						if(currentTime.Day >= AllGameEvents[eventIDX].DayActivated && (eventIDX+1 == AllGameEvents.Count-1 || currentTime.Day < AllGameEvents[eventIDX+1].DayActivated))
 						{
 							return eventIDX;
 						}
