@@ -115,7 +115,7 @@ namespace RC
 						for (int j = 0; j < 10; j++)
 						{
 							CoreDataShop.PartType tempPart = (CoreDataShop.PartType)System.Convert.ToInt32(strR[j].Split(':')[0]);
-							float tempDamage = (float)System.Convert.ToDouble(strR[j].Split(':')[1]);
+							float tempDamage = (float)System.Convert.ToDouble(strR[j].Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
 
 							CoreData.CarConstructor.PreloadedRoverZone[i, j] = new CoreData.CarConstructor.PartShortInfo(tempPart, tempDamage);
 						}
