@@ -158,7 +158,15 @@ namespace RC
 
             // A body that deserializes to null (empty or "null" text) counts as a failure:
             // DataLoadFailed fires and the previous HalloweenTournamentData is kept.
-            HalloweenTournament response = JsonConvert.DeserializeObject<HalloweenTournament>(www.text);
+            HalloweenTournament response = null;
+            try
+            {
+                response = JsonConvert.DeserializeObject<HalloweenTournament>(www.text);
+            }
+            catch (JsonException e)
+            {
+                Debug.LogError("HalloweenActivityManager.wwwResponseCallbackTournamentData " + e.Message);
+            }
             if (response == null)
             {
                 Debug.LogError("HalloweenActivityManager.wwwResponseCallbackTournamentData www.text not deserialize to HalloweenTournament");
