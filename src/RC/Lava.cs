@@ -62,7 +62,7 @@ namespace RC
                     float forceAmount = UnityEngine.Random.Range(minimalPushUpForce, maximalPushUpForce);
                     // gravity.y is negative, so Vector2.down times it points up: the part is
                     // thrown upward by 1 to 2 times gravity.
-                    other.GetComponent<Rigidbody2D>().AddForce(Vector2.down * Physics2D.gravity.y * forceAmount, ForceMode2D.Impulse);
+                    other.attachedRigidbody.AddForce(Vector2.down * Physics2D.gravity.y * forceAmount, ForceMode2D.Impulse);
                 }
 
                 // Remembering the part stops the same part from being destroyed again when its
