@@ -56,6 +56,18 @@ namespace Tests {
             Assert.Empty(Errors);
         }
 
+        // with spins left, the lever rests while the unclaimed prize shows: a pull spends no spin and keeps the prize
+        [Fact]
+        public void LeverRestsWhileAnUnclaimedPrizeShows() {
+            StartMenu(() => { Only(5); PlayerPrefs.SetInt("RouletteCurrentSectorIndex", 1); PlayerPrefs.SetString("RouletteCurrentSectorType", "Coins"); PlayerPrefs.SetInt("WereGivenSpin", 1); });
+            CloseSplashes();
+            CoreData.SpinsAvailable = 1;
+            Do("tap Minigames", "wait 2", "tap lever", "wait 6");
+            Assert.Equal(1, CoreData.SpinsAvailable);
+            Assert.Equal(1, PlayerPrefs.GetInt("RouletteCurrentSectorIndex"));
+            Assert.Empty(Errors);
+        }
+
         // a part or an outfit won and left unclaimed is the same prize after a restart (kept as one no draw gives, the
         // cabin or the Bigfoot cockpit, so a prize drawn again shows); a part sold only in packs is never a prize
         // (with every part sold for coins owned, the new-part sector has none and is not drawn)

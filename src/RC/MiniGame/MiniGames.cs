@@ -131,6 +131,7 @@ namespace RC.MiniGame
 						break;
 					case Statuses.ShowResult:
 						showBackButton = false;
+						lever.OnPull = null;
 						lampsAroundSpinsCount.StartBlinkAnimation();
 						// The handler clears OnComplete itself after firing, so a later ShowResult
 						// does not fire the old transition twice.
