@@ -158,7 +158,7 @@ namespace RC.RoverPart
         {
             int partsCoumt = CoreDataShop.AllParts.ContainsKey(type) ? CoreDataShop.AllParts[type].Prices.Count : 0;
             int count = GetCountOfPart(type);
-            if (partsCoumt < count)
+            if (partsCoumt <= count)
             {
                 return;
             }
