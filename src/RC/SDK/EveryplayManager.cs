@@ -77,7 +77,7 @@ namespace RC.SDK
 
         public void StopRecording()
         {
-            if (!EveryplayReadyForRecording) { return;}
+            if (!EveryplayReadyForRecording && !VideoBufferIsActive) { return;}
             if (Everyplay.IsRecording() && VideoBufferIsActive)
             {
                 Everyplay.StopRecording();
