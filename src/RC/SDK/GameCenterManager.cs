@@ -206,11 +206,11 @@ namespace RC.SDK
                 if (!oldsID.Equals(sID))
                 {
                     signatureLoaded = false;
-                    GlobalTimeCounter.DeleteAlarm("AdOfferWhenIterator");
+                    GlobalTimeCounter.DeleteAlarm("VerificationSignatureValidtime");
                     
                 }
 
-                if (GlobalTimeCounter.AlarmIsActive("AdOfferWhenIterator"))
+                if (GlobalTimeCounter.AlarmIsActive("VerificationSignatureValidtime") && !string.IsNullOrEmpty(GameCenterSDK.SignatureBase64))
                 {
                     signatureLoaded = true;
                 }
