@@ -119,7 +119,7 @@ namespace RC.SDK
                 {
                     double notifTime = Math.Abs((notifiactiontime - curTime).TotalSeconds);
                     Debug.Log("RC NotificationManager UpdateLocalNotifications: notificationTime " + notifiactiontime + " now " + curTime + " notifTime " + notifTime);
-                    SetOnesNotification("DoubleTokens" + index, TextPresets.Additional_lost_christmas_gifts_appeared, notifTime);
+                    SetOnesNotification("DoubleTokens" + index, TextPresets.Get(TextPresets.Additional_lost_christmas_gifts_appeared), notifTime);
                     index++;
                 }
             }
