@@ -657,6 +657,7 @@ namespace RC
             else
             {
                 Debug.LogWarning("Callback json not contains profile key;");
+                unblockingTheGame();
                 return;
             }
             lastSyncTime = DateTime.UtcNow;
@@ -876,7 +877,7 @@ namespace RC
                                     for (int j = 0; j < 10; j++)
                                     {
                                         CoreDataShop.PartType pt = (CoreDataShop.PartType)Convert.ToInt32(rowTemp[j].Split(':')[0]);
-                                        float level = (float)Convert.ToDouble(rowTemp[j].Split(':')[1]);
+                                        float level = (float)Convert.ToDouble(rowTemp[j].Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
                                         CoreDataSocial.Tournament.YesterdayWinnerRover[i, j] = new CoreData.CarConstructor.PartShortInfo(pt, level);
                                     }
                                 }
@@ -1123,13 +1124,11 @@ namespace RC
         }
 
         /// <summary>
-        /// Reports whether key is present, but once hasError is set every later call returns false
-        /// even for keys that exist, so the first missing key in the tournament response skips all
-        /// fields parsed after it. Any miss also sets hasError for the caller.
+        /// Reports whether key is present. Any miss also sets hasError for the caller.
         /// </summary>
         private bool tryParce(Dictionary<string, object> serObj, ref bool hasError, string key)
         {
-            if (!hasError && serObj.ContainsKey(key))
+            if (serObj.ContainsKey(key))
             {
                 return true;
             }
