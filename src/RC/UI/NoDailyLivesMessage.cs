@@ -19,6 +19,7 @@ namespace RC.UI
 				private tk2dTextMesh coinsTextMesh;
 				[SerializeField]
 				private tk2dTextMesh countLifeMesh;
+				private Vector3 payCoinsPosition;
 
 				private static NoDailyLivesMessage instanceCache;
 				private NoDailyLivesMessage()
@@ -36,6 +37,7 @@ namespace RC.UI
 				protected override void Awake()
 				{
 						base.Awake();
+						payCoinsPosition = btnPayCoins.transform.localPosition;
 						// Only the first instance to wake is kept. Later instances still hide
 						// themselves.
 						if (instanceCache == null)
@@ -58,6 +60,11 @@ namespace RC.UI
 						{
 								btnWatchVideo.gameObject.SetActive(false);
 								btnPayCoins.transform.localPosition = new Vector3(0, btnPayCoins.transform.localPosition.y, btnPayCoins.transform.localPosition.z);
+						}
+						else
+						{
+								btnWatchVideo.gameObject.SetActive(true);
+								btnPayCoins.transform.localPosition = payCoinsPosition;
 						}
 						
 						updateView();
