@@ -21,7 +21,7 @@ namespace RC.UI
         {
             devMenu = monoBehaviour;
             // Only the z value of the thumb is kept. onScroll rewrites x, and y stays at 0.
-            thumbPosition = new Vector3(0.0f, 0.0f, thumbTransform.localPosition.y);
+            thumbPosition = new Vector3(0.0f, 0.0f, thumbTransform.localPosition.z);
 
             scrollBar.OnDown += onDown;
             scrollableArea.OnScroll += onScroll;
@@ -46,7 +46,7 @@ namespace RC.UI
         private IEnumerator onDownCourutine()
         {
             var touch = scrollBar.Touch;
-            while (touch.phase != TouchPhase.Ended)
+            while (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)
             {
                 var target = (touch.position.x - CameraConfig.ScreenWidth / 2) / CameraConfig.PixelsPerMeter;
                 target += devMenu.transform.position.x - scrollBar.transform.position.x;
