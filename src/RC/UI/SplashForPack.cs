@@ -43,6 +43,8 @@ namespace RC.UI
         {
             if (EnableOpenAnimation)
                 AnimOpenSplash();
+            else if (contentTransform != null)
+                contentTransform.localScale = Vector3.one;
         }
 
         public virtual void ResetSubWinOfPlanes()
