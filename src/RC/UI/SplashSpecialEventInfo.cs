@@ -105,9 +105,15 @@ namespace RC.UI
 
         private void updateTimerGameEvent()
         {
-            // Event start is midnight of DayActivated in the current month; a day past the month
-            // length throws, and an event begun last month is placed in this month.
-            DateTime dt = new DateTime(DateTime.Now.Year, DateTime.Now.Month, gameEvent.DayActivated, 0, 0, 0);
+            // Event start is midnight of DayActivated in the current month, or in the previous
+            // month when DayActivated is later than today.
+            DateTime today = DateTime.Today;
+            DateTime dt = new DateTime(today.Year, today.Month, 1);
+            if (gameEvent.DayActivated > today.Day)
+            {
+                dt = dt.AddMonths(-1);
+            }
+            dt = dt.AddDays(gameEvent.DayActivated - 1);
             // Example: DayActivated 5 with a 2-day Duration ends at midnight on the 7th.
             dt = dt.Add(gameEvent.Duration);
             TimeSpan currentTime = dt - DateTime.Now;
