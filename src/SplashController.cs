@@ -331,11 +331,15 @@ public class SplashController : MonoBehaviour
             SplashBase sp = SplashesStack.Pop();
             sp.hide_thisIsServiceMethod();
             SplashBase newTopSplash = GetTopSplash();
-            // Only the new top is shown again. Splashes hidden beneath it stay hidden until each
-            // one becomes top through a later close.
+            // The new top and the splashes beneath it are shown again, down to and including the
+            // first one that hid its own predecessors.
             if (newTopSplash != null && sp.hidePrevious)
             {
-                newTopSplash.show_thisIsServiceMethod();//show previos splash that was hided
+                foreach (SplashBase b in SplashesStack)
+                {
+                    b.show_thisIsServiceMethod();//show previos splash that was hided
+                    if (b.hidePrevious) break;
+                }
             }
             else
             {
@@ -374,10 +378,15 @@ public class SplashController : MonoBehaviour
         // The Stack constructor pushes in list order, so the last list item, the old top, is on
         // top again. For [A,C], C is the top.
         SplashesStack = new Stack<SplashBase>(tmpStack);
-        // The new top is shown even when the removed splash was not the top one.
+        // The new top is shown even when the removed splash was not the top one, and with it the
+        // splashes beneath it, down to and including the first one that hid its own predecessors.
         if (HasOpenedSplases && needToUnHidden && GetTopSplash() != null)
         {
-            GetTopSplash().show_thisIsServiceMethod();
+            foreach (SplashBase b in SplashesStack)
+            {
+                b.show_thisIsServiceMethod();
+                if (b.hidePrevious) break;
+            }
         }
     }
     public SplashBase GetSplash(SplashName name)

@@ -48,6 +48,15 @@ namespace Tests {
             splashes.CloseSplash();
             Assert.Equal("SplashStatistics", Top);
             Assert.True(splashes.splashStatistics.gameObject.activeSelf);
+            // a dialog box leaves the splash under it shown: a splash closed over both, by either close, shows both
+            splashes.RegisterOpenedSplash(Names.SplashMessageBox);
+            splashes.RegisterOpenedSplash(Names.SplashHelp);
+            splashes.CloseSplash();
+            Assert.True(splashes.splashStatistics.gameObject.activeSelf);
+            splashes.RegisterOpenedSplash(Names.SplashHelp);
+            splashes.CloseSplash(Names.SplashHelp);
+            Assert.True(splashes.splashStatistics.gameObject.activeSelf);
+            splashes.CloseSplash(Names.SplashMessageBox);
             splashes.RegisterOpenedSplash(Names.SplashLockScreen);
             splashes.RegisterOpenedSplash(Names.SplashHelp);
             Assert.Equal("SplashLockScreen", Top);
