@@ -184,6 +184,7 @@ namespace TORDATOR
             // Before generation this only checks whether the event is active. The countdown case
             // is added later from OnEnable via onEnableSpecialEvent.
             updateSpecialEvent();
+            updateInfoOfButtos();
             _instance                = this;
             page.OnComeInStart       = comeInThisPageStart;
             page.OnComeInEnd         = comeInThisPageEnd;
