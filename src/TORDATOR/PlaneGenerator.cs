@@ -36,8 +36,8 @@ namespace TORDATOR{
 		}
 		
 		protected int numberOfDotPage {
-			get { return scrollDots.NumberOfDotPage; }
-			set { scrollDots.NumberOfDotPage = value; }
+			get { return scrollDotsCache != null ? scrollDotsCache.NumberOfDotPage : 0; }
+			set { if(scrollDotsCache != null) scrollDotsCache.NumberOfDotPage = value; }
 		}
 
 		Pool<T> planesCache;
@@ -103,7 +103,7 @@ namespace TORDATOR{
 			preGenerationComplateCache = true;
 			data = generationData;
 			preGenerationInitialize();
-			scrollDotsCache.UpdateScrollDots(scroll.Value);
+			if(scrollDotsCache != null) scrollDotsCache.UpdateScrollDots(scroll.Value);
 			planesCache = new Pool<T>(planePref, true);
 			// Whenever the pool count changes, the content and position of every plane is reset.
 			planesCache.OnCountChanged += updatePlanes;
@@ -153,7 +153,7 @@ namespace TORDATOR{
 		
 		protected virtual void onScroll (tk2dUIScrollableArea scroll) {
 			scrollManagerCache.UpdateVisiblePlanes(enterAndExitAnimation);
-			scrollDotsCache.UpdateScrollDots(scroll.Value);
+			if(scrollDotsCache != null) scrollDotsCache.UpdateScrollDots(scroll.Value);
 		}
 
 		protected virtual void onDown () {
