@@ -43,6 +43,12 @@ namespace Tests {
             Do("tap btnWatchVideo", "wait 2");
             Assert.Null(Top);
             Assert.True(GlobalTimeCounter.AlarmIsActive("BlockAd"));
+            // hidden while the ad-free time runs, the button is back on the next visit after it ends
+            Do("key Escape", "wait 1", "tap SettingsButton", "wait 1");
+            Assert.Null(Active<RC.UI.SimpleBtn>(b => b.name == "stopAdsButton"));
+            GlobalTimeCounter.DeleteAlarm("BlockAd");
+            Do("key Escape", "wait 1", "tap SettingsButton", "wait 1");
+            Assert.NotNull(Active<RC.UI.SimpleBtn>(b => b.name == "stopAdsButton"));
             Assert.Empty(Errors);
         }
     }

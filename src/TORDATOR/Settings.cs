@@ -123,9 +123,12 @@ namespace TORDATOR
         private void onApplicationActive(int flag)
         {
             // Only flag 1 triggers a recheck, so a video watched while the app was away can hide
-            // the button.
+            // the button, or a video loaded meanwhile show it; the buttons are laid out again.
             if (flag == 1)
+            {
                 this.checkActiveADSButton();
+                this.Positionin();
+            }
         }
 
         private void btnSynchronizeCreate()
@@ -198,7 +201,7 @@ namespace TORDATOR
         private void checkActiveADSButton()
         {
             // The button is hidden for early installs, for paying players, while the BlockAd timer
-            // runs, or when no rewarded video is ready; nothing here shows it again.
+            // runs, or when no rewarded video is ready; otherwise it is shown again.
             if
             (
                 (CoreData.MainData.CountOfStartingGame <= CoreDataSocial.AdBeforeStartsIteration &&
@@ -213,6 +216,10 @@ namespace TORDATOR
             {
                 Debug.Log( "RC TurnOFF ADS button: " );
                 this.stopAdsButton.gameObject.SetActive(false);
+            }
+            else
+            {
+                this.stopAdsButton.gameObject.SetActive(true);
             }
         }
     }
