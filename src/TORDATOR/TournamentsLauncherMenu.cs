@@ -64,7 +64,7 @@ namespace TORDATOR
                     return;
                 }
 
-                if ((oldStatus == TournamentsStatus.Start || (oldStatus == TournamentsStatus.Unavailable || oldStatus == TournamentsStatus.Available)) && value == TournamentsStatus.Wait)
+                if ((oldStatus == TournamentsStatus.Start || (oldStatus == TournamentsStatus.Unavailable || oldStatus == TournamentsStatus.Available || oldStatus == TournamentsStatus.TryPlay)) && value == TournamentsStatus.Wait)
                 {
                     playButton.gameObject.SetActive(false);
                     UnavailableScreen.Close();
