@@ -233,6 +233,7 @@ namespace TORDATOR
                 switch (CoreDataShop.AllTrophies[this.trophyID].State)
                 {
                     case TrophyData.TrophyState.BLOCKED:
+                        this.infoText.gameObject.SetActive(true);
                         this.infoText.setText(TextPresets.Get(TextPresets.Blocked));
                         this.bgActive.gameObject.SetActive(true);
                         break;
