@@ -136,7 +136,7 @@ public class UIProgressBar : MonoBehaviour {
 	public void IndicateOverflow()
 	{
 		// A pulse is not restarted while one is running. Four yoyo loops scale up and back twice.
-		if (this.pointerTweener == null || this.pointerTweener.IsComplete())
+		if (this.pointerTweener == null || !this.pointerTweener.IsActive())
 		{
 			this.pointerTweener = this.labelTransform.DOScale(1.15f, 0.5f).SetEase(Ease.InOutQuart).SetLoops(4, LoopType.Yoyo).SetAutoKill(true);
 		}
