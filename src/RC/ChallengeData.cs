@@ -494,7 +494,7 @@ namespace RC
       completedCountCache = 0;
 
       // One tier per ten levels, rounding up: 45 levels give 5 tiers, the last holding 5 levels.
-      int numberOfTiers = (int)Mathf.Ceil((float)LevelsStatus.Length / 10);
+      int numberOfTiers = (int)Mathf.Ceil((float)LevelsStatus.Length / LEVELS_IN_TIER);
       Debug.Log("(58066454) Count of tiers : " + numberOfTiers);
 
       // All tier caches are rebuilt from scratch, so the completed count always matches the
