@@ -68,7 +68,7 @@ public class ConfigParametr
     }
 
     /// <summary>
-    /// Only "iAP" and "candy" are mapped here; "trophy" and unparseable text return defaultValue
+    /// "iAP", "trophy" and "candy" are mapped as above; unparseable text returns defaultValue
     /// instead of throwing.
     /// </summary>
     public int GetPriceValue(string subKey, int defaultValue)
@@ -85,6 +85,8 @@ public class ConfigParametr
             // в противном случае вернуть спец. значения
             else if (stringValue.Equals("iAP"))
                 return -10;
+            else if (stringValue.Equals("trophy"))
+                return -1;
             else if (values[subKey].Equals("candy"))
                 return -1;
         }

@@ -24,6 +24,14 @@ namespace Tests {
             Assert.Equal(kept, parsed.Count == 2 ? parsed[1].ParametrsToString() : "");
         }
 
+        // "trophy" marks an item won with a trophy: -1, whether or not a default price is given
+        [Fact]
+        public void TrophyPriceIsTheMarkerWithOrWithoutADefault() {
+            var param = ConfigParser.ParseStringToParametrs("doc: value=1\nk: price=trophy\n")[1];
+            Assert.Equal(-1, param.GetPriceValue("price"));
+            Assert.Equal(-1, param.GetPriceValue("price", 500));
+        }
+
         [Fact]
         public void ConfigIsDownloadedAppliedAndKeptForTheNextStart() {
             CoreDataShop.CoinsInDropBox = -1;

@@ -54,6 +54,20 @@ namespace Tests {
             }
         }
 
+        // a merged profile the game cannot read (a number among the finished special events) is a failed
+        // response: nothing of it is applied, the special event finished here stays finished
+        [Fact]
+        public void UnreadableMergedProfileIsNotApplied() {
+            using (var web = new System.Net.WebClient())
+                web.UploadValues(Environment.GetEnvironmentVariable("GAME_SERVER") + "/android/profile_sync", new System.Collections.Specialized.NameValueCollection {
+                    { "profile", "{\"service_GCUserID\":\"" + me + "\",\"set_SpecialEvents\":[7]}" } });
+            PlayerPrefsX.SetStringArray("SpecialEvents", new[] { "Halloween2016" });
+            StartGame(1);
+            Assert.True(FreshProcess.RunUntil(() => Log.Exists(l => l.Contains("Error converting data"))));
+            Assert.Contains("Halloween2016", CoreData.CompletedSpecialEvents);
+            Assert.Equal(0UL, CoreDataSync.service_lastSyncID);
+        }
+
         [Fact]
         public void AccountSwitchKeepsEachPlayersProgress() {
             CoreDataLoader.LoadContentFromAsset();

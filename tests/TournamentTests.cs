@@ -23,6 +23,7 @@ namespace Tests {
             Do("tap playButton", "wait 3");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.IsType<GameModeTournament>(CoreData.gameMode);
+            Assert.Equal(-CoreDataSocial.Tournament.Gravity, UnityEngine.Physics2D.gravity.y);   // the page's gravity
             Do("tap BtnPlay", "wait 1", "move cabin(Clone) 60 2", "wait 1");
             CoreData.CurrentLevel.energy = 0.1f;   // runs out of energy: a tournament run ends by failing
             Do("wait 3");

@@ -254,11 +254,11 @@ namespace RC
 				}
 			}
 			public static void SetMileage(int mileage, object sender = null) {
-				// Listeners are raised before the cache is updated, so a handler reading Mileage
-				// still sees the old value.
-				MileageWasChanged(sender, new EventArgs ());
 				// Negative input is stored as zero.
 				mileageCache = mileage < 0 ? 0 : mileage;
+				// Listeners are raised after the cache is updated, so a handler reading Mileage
+				// sees the new value.
+				MileageWasChanged(sender, new EventArgs ());
 			}
 		}
 

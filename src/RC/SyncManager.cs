@@ -483,8 +483,17 @@ namespace RC
                 if (newUserIndex >= 0)
                 {
                     string jSonDataPacket = PlayerPrefs.GetString("GCUserDataBy_" + newUserIndex);
-                    SyncDataPacket packet = new SyncDataPacket(jSonDataPacket);
-                    CoreDataSync.ApplyNewData(packet, false);
+                    SyncDataPacket packet = null;
+                    try
+                    {
+                        packet = new SyncDataPacket(jSonDataPacket);
+                    }
+                    catch (Exception)
+                    {
+                        // An unreadable slot is not applied at all: the cleared, fresh profile stays.
+                    }
+                    if (packet != null)
+                        CoreDataSync.ApplyNewData(packet, false);
                 }
                 unblockingTheGame();
             }
@@ -647,7 +656,17 @@ namespace RC
             {
                 string profileString = Convert.ToString(responseJsonObject["profile"]);
                 Debug.Log("Callback json profile: <" + profileString + ">");
-                SyncDataPacket packet = new SyncDataPacket(profileString);
+                SyncDataPacket packet;
+                try
+                {
+                    packet = new SyncDataPacket(profileString);
+                }
+                catch (Exception)
+                {
+                    // An unreadable profile is a failed response: nothing of it is applied.
+                    exceptionSyncAction(www);
+                    return;
+                }
                 CoreDataSync.ApplyNewData(packet, false);
                 // The merged data is applied first and the game unblocked after, because
                 // unblocking reloads scene 0 and that scene has to read the new data.

@@ -350,7 +350,7 @@ namespace RC.DataItem
                 if (v != null)
                 {
                     // Cast<string> throws on any element that is not a string, such as a number.
-                    // That exception is caught below and stops parsing of the fields that follow.
+                    // That exception is logged below and passed on to the caller.
                     CompletedSpecialEvents = v.Cast<string>().ToList();
                 }
                 if (CompletedSpecialEvents == null)
@@ -419,6 +419,7 @@ namespace RC.DataItem
             catch (Exception ex)
             {
                 Debug.LogError("Error converting data:" + ex.Message);
+                throw;
             }
         }
 

@@ -47,11 +47,11 @@ namespace RC.Level
 			CarBlackBox.TopCriticalAltitude = Config.LevelTopPosition;
 			CarBlackBox.BottomCriticalAltitude = Config.LevelBottomPosition;
 			// Gravity precedence: scene value, then the LevelsConfig entry for this level, then
-			// tournament gravity for Titan. Example: 9.8 gives Physics2D.gravity (0, -9.8).
+			// tournament gravity for the tournament level. Example: 9.8 gives Physics2D.gravity (0, -9.8).
 			float gravity = Config.GravityForce;
 			if (CoreDataShop.LevelsConfig.ContainsKey( name))
 				gravity = CoreDataShop.LevelsConfig[name].GravityForce;
-			if (name == Level.LevelName.Titan)
+			if (name == Level.LevelName.Tournament)
 				gravity = CoreDataSocial.Tournament.Gravity;
 			Debug.Log("LevelInitial.Awake: gravity " + gravity);
 			Physics2D.gravity = new Vector2(0f, -1f * gravity);

@@ -148,17 +148,17 @@ namespace RC.UI
                 {
                     SetButtonText(button, buttonsText[button]);
                 }
+            }
 
-                headerText.text = _headerText;
-                if (MessageTextSize != TextMeshConfigurator.TextSize.None)
-                {
-                    this.messageText.gameObject.GetComponent<TextMeshConfigurator>().textSize = MessageTextSize;
-                }
-                if (messageWrapSize != -1)
-                {
-                    this.messageText.wordWrapWidth = messageWrapSize;
-                    this.messageText.Commit();
-                }
+            headerText.text = _headerText;
+            if (MessageTextSize != TextMeshConfigurator.TextSize.None)
+            {
+                this.messageText.gameObject.GetComponent<TextMeshConfigurator>().textSize = MessageTextSize;
+            }
+            if (messageWrapSize != -1)
+            {
+                this.messageText.wordWrapWidth = messageWrapSize;
+                this.messageText.Commit();
             }
             ShowMessageBox(messageText);
         }
